@@ -1,4 +1,3 @@
-using Calderix.Communication.Log;
 using Calderix.Communication.Types;
 
 

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using Calderix.Communication;
 using Calderix.Communication.Types;
-using Calderix.Communication.Network;
 
 namespace Calderix.AmplifierSetup
 {

@@ -806,10 +806,10 @@ namespace Calderix
                 }
             }
 
-            // The header fields are read from offset 16 on, with BinaryReader little-endian order:
+            // The header fields follow START (offset 19), with BinaryReader little-endian order:
             // a format byte, an Int32 version, a UInt16 year, a month byte, a day byte and an
-            // Int32 speaker count.
-            headerMemoryStream.Position = 16;
+            // Int32 speaker count, ending right before the MD5 at offset 32.
+            headerMemoryStream.Position = START.Length;
 
             if (headerBinaryReader.ReadByte() != DATABASE_FORMAT_VERSION)
             {

@@ -8,8 +8,6 @@ using System.Xml;
 using System.IO;
 
 using Calderix.GUI;
-using Calderix.Logger;
-using Calderix.File;
 
 namespace Calderix.Communication
 {
@@ -715,6 +713,8 @@ namespace Calderix.Communication
 				textWriter.WriteValue(checkBoxDiscover.Checked);
 				textWriter.WriteEndAttribute();
 			}
+			// Where discovery requests go; read back by CalteZaConfigXmlReader.
+			textWriter.WriteAttributeString("discover_address", com.DiscoverAddress);
 			foreach (DataGridViewRow row in grid.Rows)
 			{
 				ComNodeInfo nodeInfo = row.Cells[cnStatus.Index].Value as ComNodeInfo;

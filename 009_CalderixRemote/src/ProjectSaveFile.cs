@@ -179,7 +179,7 @@ namespace Calderix.Remote
 			foreach(RemoteCommand cmd in btn.CmdList)
 			{
 				this.xml.WriteStartElement("cmd");
-				if (cmd.Function!=RemoteCommandFunction.None)
+				if (cmd.Function!=RemoteCommandFunction.Default)
 				{
 					this.xml.WriteStartAttribute("function");
 					switch(cmd.Function)

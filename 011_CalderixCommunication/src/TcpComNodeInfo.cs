@@ -1,5 +1,4 @@
 using System;
-using CalteZa;
 using System.Xml;
 
 namespace Calderix.Communication

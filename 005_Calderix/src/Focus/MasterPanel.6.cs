@@ -9,7 +9,6 @@ using System.Timers;
 using System.Xml;
 using Calderix;
 using System.Globalization;
-using Calderix.Common.Math;
 using Calderix.LineDataManager;
 
 namespace Calderix.Focus

@@ -6,12 +6,9 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.IO.Ports;
-using Calderix.LoudSpeakerManager;
 using Calderix.Communication;
 using Calderix.Communication.Types;
 using Calderix.LineDataManager;
-using Calderix.TCPIP;
-using Calderix.Preset;
 using Calderix;
 
 namespace Calderix.Focus

@@ -10,7 +10,6 @@ using Calderix.LineDataManager;
 using Calderix;
 using Calderix.Communication;
 using Calderix.Communication.Types;
-using Calderix.Converter;
 using Calderix.SpeakerArray;
 
 namespace Calderix.Focus
@@ -30,22 +29,6 @@ namespace Calderix.Focus
         private Button bMenu;
         private Point MousePos = new Point();
         private Point MousePosActual = new Point();
-
-        ContextMenuStrip mnu;
-
-        private MemoryStream strmbuffer;
-
-        List<IdMap> SpkList = new List<IdMap>();
-
-        int virtualoffset = Options.virtualoffset;
-
-        private ComboBox spkcount;
-        private TextBox delayoffset;
-        FocusLineDeviceList devicelist;
-        int[] idstatus = new int[256];
-
-        List<LineDataSet> LinedataList = new List<LineDataSet>();
-
 
         private Boolean FindArrayParameters(Line arraydata, LineDataSet lds)
         {

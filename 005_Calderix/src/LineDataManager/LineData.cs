@@ -1,12 +1,5 @@
 using Calderix.Communication.Types;
-using Calderix.Communication.Devices.DSP3200Commands;
-using Calderix.Communication.Devices.DSPNeoCommands;
-using Calderix.Devices;
-using Calderix.Communication.Devices.DSP3200Devices;
-using Calderix.Communication.Devices.DSPNeoLinkDevices;
-using Calderix.Communication.Devices.DSPNeoDevice;
 using System;
-using Calderix.Cable;
 using System.Windows.Forms;
 using System.IO;
 using Calderix.Linebuilder;

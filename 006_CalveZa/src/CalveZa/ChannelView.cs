@@ -740,7 +740,7 @@ namespace CalveZa
                     foreach (DataType data in device.Data)
                     {
                         if (data.Channel == chName.Channel &&
-                            data.ChannelType == ChannelType.AudioOut)
+                            data.ChannelType == ChannelType.Output)
                         {
                             if (data is Generator)
                             {
@@ -761,7 +761,7 @@ namespace CalveZa
                     {
                         foreach (DataType data in device.Data)
                         {
-                            if (data.ChannelType == ChannelType.Master &&
+                            if (data.ChannelType == ChannelType.Special &&
                                 data is Generator)
                             {
                                 gen = data as Generator;
@@ -1571,7 +1571,7 @@ namespace CalveZa
                     foreach (DataType data0 in device.Data)
                     {
                         if (data0.Channel == px.Channel &&
-                            data0.ChannelType == ChannelType.AudioOut)
+                            data0.ChannelType == ChannelType.Output)
                         {
                             if (data0 is Volume)
                             {
@@ -1628,7 +1628,7 @@ namespace CalveZa
                     foreach (DataType data0 in device.Data)
                     {
                         if (data0.Channel == px.Channel &&
-                            data0.ChannelType == ChannelType.AudioOut)
+                            data0.ChannelType == ChannelType.Output)
                         {
                             if (data0 is Filter)
                             {

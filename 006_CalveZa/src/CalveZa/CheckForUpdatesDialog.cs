@@ -419,21 +419,21 @@ namespace CalveZa
                     progressBar.Style = ProgressBarStyle.Blocks;
                     switch (e.Status)
                     {
-                        case DownloadEventStatus.downloadComplete:
+                        case DownloadEventStatus.Ready:
                             progressBar.Value = progressBar.Maximum;
                             buttonClose.Enabled = true;
                             labelFirmware.Text = dict.Get(296);
                             break;
-                        case DownloadEventStatus.downloadFailed:
+                        case DownloadEventStatus.Failure:
                             progressBar.Value = 0;
                             buttonClose.Enabled = true;
                             labelFirmware.Text = e.Message;
                             break;
-                        case DownloadEventStatus.downloadInit:
+                        case DownloadEventStatus.StartLoading:
                             progressBar.Maximum = e.Count;
                             labelFirmware.Text = e.Message;
                             break;
-                        case DownloadEventStatus.downloadUpdate:
+                        case DownloadEventStatus.Loading:
                             // ProgressBar.Value throws for a count outside Minimum..Maximum, where
                             // Maximum comes from downloadInit. The catch then leaves the bar as it
                             // was.

@@ -1,4 +1,3 @@
-using CalteZa;
 
 namespace CalveZa {
     /// <summary>
@@ -6,4 +5,24 @@ namespace CalveZa {
     /// at once.
     /// </summary>
     public delegate void DevicesActionEventHandler(object sender, DevicesActionEventArgs e);
+}
+
+namespace CalveZa {
+    /// <summary>
+    /// Carries the addresses of all devices the action is meant for.
+    /// </summary>
+    public class DevicesActionEventArgs : System.EventArgs
+    {
+        private System.Collections.Generic.List<int> deviceAddrList;
+
+        public DevicesActionEventArgs(System.Collections.Generic.List<int> deviceAddrs)
+        {
+            this.deviceAddrList = deviceAddrs;
+        }
+
+        public System.Collections.Generic.List<int> DeviceAddrList
+        {
+            get { return deviceAddrList; }
+        }
+    }
 }

@@ -236,7 +236,7 @@ namespace CalveZa
 
             if (chan >= minChannel && chan <= maxChannel)
             {
-                ChannelName cn = new ChannelName(0, getDspAddrMsb(chan), chan, name, ChannelType.Device);
+                ChannelName cn = new ChannelName(0, getDspAddrMsb(chan), chan, name, ChannelType.Output);
                 data.Add(cn);
             }
         }
@@ -286,7 +286,7 @@ namespace CalveZa
                         }
                         if (chan >= minChannel && chan <= maxChannel)
                         {
-                            Volume v = new Volume(0, getDspAddrMsb(chan), chan, gain, mute, inv, ChannelType.Device);
+                            Volume v = new Volume(0, getDspAddrMsb(chan), chan, gain, mute, inv, ChannelType.Output);
                             data.Add(v);
                         }
                     }
@@ -476,7 +476,7 @@ namespace CalveZa
                         if (chan >= minChannel && chan <= maxChannel && nr >= 1 && nr <= 10)
                         {
                             int filternr = nr - 0;
-                            Filter f = new Filter(0, getDspAddrMsb(chan), filternr, chan, nr, freq, q, gain, on, ChannelType.Device);
+                            Filter f = new Filter(0, getDspAddrMsb(chan), filternr, chan, nr, freq, q, gain, on, ChannelType.Output);
                             data.Add(f);
                         }
                     }
@@ -565,7 +565,7 @@ namespace CalveZa
 
             if (chan >= minChannel && chan <= maxChannel)
             {
-                data.Add(new Dynamic(0, getDspAddrMsb(chan), chan, limit, compress, ratio, enabled, ChannelType.Device));
+                data.Add(new Dynamic(0, getDspAddrMsb(chan), chan, limit, compress, ratio, enabled, ChannelType.Output));
             }
         }
 
@@ -593,7 +593,7 @@ namespace CalveZa
 
             if (chan >= minChannel && chan <= maxChannel)
             {
-                data.Add(new DynamicTime(0, getDspAddrMsb(chan), chan, attack, release, ChannelType.Device));
+                data.Add(new DynamicTime(0, getDspAddrMsb(chan), chan, attack, release, ChannelType.Output));
             }
         }
 
@@ -617,7 +617,7 @@ namespace CalveZa
 
             if (chan >= minChannel && chan <= maxChannel)
             {
-                data.Add(new DynamicGain(0, getDspAddrMsb(chan), chan, gain, ChannelType.Device));
+                data.Add(new DynamicGain(0, getDspAddrMsb(chan), chan, gain, ChannelType.Output));
             }
         }
 
@@ -655,8 +655,8 @@ namespace CalveZa
             // Both gate entries are added together, so a channel never gets only one of them.
             if (chan >= minChannel && chan <= maxChannel)
             {
-                data.Add(new Gate(0, getDspAddrMsb(chan), chan, value, enabled, ChannelType.Device));
-                data.Add(new GateTime(0, getDspAddrMsb(chan), chan, time, ChannelType.Device));
+                data.Add(new Gate(0, getDspAddrMsb(chan), chan, value, enabled, ChannelType.Output));
+                data.Add(new GateTime(0, getDspAddrMsb(chan), chan, time, ChannelType.Output));
             }
         }
 
@@ -695,7 +695,7 @@ namespace CalveZa
 
                         if (chan >= minChannel && chan <= maxChannel)
                         {
-                            data.Add(new SystemDelay(0, getDspAddrMsb(chan), chan, time, enabled, ChannelType.Device));
+                            data.Add(new SystemDelay(0, getDspAddrMsb(chan), chan, time, enabled, ChannelType.Output));
                         }
                     }
                 }
@@ -719,10 +719,10 @@ namespace CalveZa
                 {
                     if (xml.Name == "highpass" || xml.Name == "lowpass")
                     {
-                        XoverType type = XoverType.Highpass;
+                        XoverType type = XoverType.HighPass;
                         if (xml.Name == "lowpass")
                         {
-                            type = XoverType.Lowpass;
+                            type = XoverType.LowPass;
                         }
 
                         int chan = 0;
@@ -752,12 +752,12 @@ namespace CalveZa
                             // The highpass is always filter 1 and the lowpass is always filter 2
                             // on each channel.
                             int filternr = 1;
-                            if (type == XoverType.Lowpass)
+                            if (type == XoverType.LowPass)
                             {
                                 filternr = 2;
                             }
 
-                            Xover x = new Xover(0, getDspAddrMsb(chan), filternr, chan, freq, type, enabled, ChannelType.Device);
+                            Xover x = new Xover(0, getDspAddrMsb(chan), filternr, chan, freq, type, enabled, ChannelType.Output);
                             data.Add(x);
                         }
                     }

@@ -905,7 +905,7 @@ namespace CalveZa
 				{
 					// One routing entry is made per OutputEqUnit channel, holding only the
 					// selected inputs' routings to that output.
-					if (dt is ChannelName && dt.ChannelType == ChannelType.OutputEqUnit)
+					if (dt is ChannelName && dt.ChannelType == ChannelType.Output)
 					{
 						ChannelName cn = dt as ChannelName;
 						List<Routing> lr = new List<Routing>();

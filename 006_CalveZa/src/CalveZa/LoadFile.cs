@@ -812,11 +812,11 @@ namespace CalveZa
 
 			if (input_channel >= minInputChannel && input_channel <= maxInputChannel)
 			{
-			  v = new Volume(0, 0, input_channel, volume, on, invert, ChannelType.InputChannel);
+			  v = new Volume(0, 0, input_channel, volume, on, invert, ChannelType.Input);
 			}
       if (channel >= minChannel && channel <= maxChannel)
       {
-        v = new Volume(0, 0, channel, volume, on, invert, ChannelType.SpeakerChannel);
+        v = new Volume(0, 0, channel, volume, on, invert, ChannelType.Output);
       }
 
       if (v != null)
@@ -911,12 +911,12 @@ namespace CalveZa
 
         if (input_channel >= minInputChannel && input_channel <= maxInputChannel)
         {
-          f = new Filter(0, 0, 0, input_channel, index, frequency, q, gain, on, ChannelType.InputChannel);
+          f = new Filter(0, 0, 0, input_channel, index, frequency, q, gain, on, ChannelType.Input);
         }
 
         if (channel >= minChannel && channel <= maxChannel)
         {
-          f = new Filter(0, 0, 0, channel, index, frequency, q, gain, on, ChannelType.SpeakerChannel);
+          f = new Filter(0, 0, 0, channel, index, frequency, q, gain, on, ChannelType.Output);
         }
 
 
@@ -1045,11 +1045,11 @@ namespace CalveZa
 
 			if (input_channel >= minInputChannel && input_channel <= maxInputChannel)
 			{
-				d = new Dynamic(0, 0, input_channel, limit, compress, ratio, on, ChannelType.InputChannel);
+				d = new Dynamic(0, 0, input_channel, limit, compress, ratio, on, ChannelType.Input);
 			}
       if (channel >= minChannel && channel <= maxChannel)
       {
-        d = new Dynamic(0, 0, channel, limit, compress, ratio, on, ChannelType.SpeakerChannel);
+        d = new Dynamic(0, 0, channel, limit, compress, ratio, on, ChannelType.Output);
       }
 
       if (d != null)
@@ -1091,11 +1091,11 @@ namespace CalveZa
 
 			if (input_channel >= minInputChannel && input_channel <= maxInputChannel)
 			{
-				dt = new DynamicTime(0, 0, input_channel, attack, release,ChannelType.InputChannel);
+				dt = new DynamicTime(0, 0, input_channel, attack, release,ChannelType.Input);
 			}
       if (channel >= minChannel && channel <= maxChannel)
       {
-        dt = new DynamicTime(0, 0, channel, attack, release,ChannelType.SpeakerChannel);
+        dt = new DynamicTime(0, 0, channel, attack, release,ChannelType.Output);
       }
 
       if (dt != null)
@@ -1132,11 +1132,11 @@ namespace CalveZa
 
 			if (input_channel >= minInputChannel && input_channel <= maxInputChannel)
 			{
-				dg = new DynamicGain(0, 0, input_channel, gain, ChannelType.InputChannel);
+				dg = new DynamicGain(0, 0, input_channel, gain, ChannelType.Input);
 			}
       if (channel >= minChannel && channel <= maxChannel)
       {
-        dg = new DynamicGain(0, 0, channel, gain, ChannelType.SpeakerChannel);
+        dg = new DynamicGain(0, 0, channel, gain, ChannelType.Output);
       }
 
       if (dg != null)
@@ -1178,11 +1178,11 @@ namespace CalveZa
 
 			if (input_channel >= minInputChannel && input_channel <= maxInputChannel)
 			{
-				sd = new SystemDelay(0, 0, input_channel, delay, on, ChannelType.InputChannel);
+				sd = new SystemDelay(0, 0, input_channel, delay, on, ChannelType.Input);
 			}
       if (channel >= minChannel && channel <= maxChannel)
       {
-        sd = new SystemDelay(0, 0, channel, delay, on, ChannelType.SpeakerChannel);
+        sd = new SystemDelay(0, 0, channel, delay, on, ChannelType.Output);
       }
 
       if (sd != null)
@@ -1234,22 +1234,22 @@ namespace CalveZa
 			{
 				if (type == 1)
 				{
-					xo = new Xover(0, 0, 0, input_channel, crossover, XoverType.Highpass, on, ChannelType.InputChannel);
+					xo = new Xover(0, 0, 0, input_channel, crossover, XoverType.HighPass, on, ChannelType.Input);
 				}
 				else if (type == 2)
 				{
-					xo = new Xover(0, 0, 0, input_channel, crossover, XoverType.Lowpass, on, ChannelType.InputChannel);
+					xo = new Xover(0, 0, 0, input_channel, crossover, XoverType.LowPass, on, ChannelType.Input);
 				}
 			}
       if (channel >= minChannel && channel <= maxChannel)
       {
         if (type == 1)
         {
-          xo = new Xover(0, 0, 0, channel, crossover, XoverType.Highpass, on, ChannelType.SpeakerChannel);
+          xo = new Xover(0, 0, 0, channel, crossover, XoverType.HighPass, on, ChannelType.Output);
         }
         else if (type == 2)
         {
-          xo = new Xover(0, 0, 0, channel, crossover, XoverType.Lowpass, on, ChannelType.SpeakerChannel);
+          xo = new Xover(0, 0, 0, channel, crossover, XoverType.LowPass, on, ChannelType.Output);
         }
       }
 
@@ -1292,11 +1292,11 @@ namespace CalveZa
 
 			if (input_channel >= minInputChannel && input_channel <= maxInputChannel)
 			{
-				g = new Gate(0, 0, input_channel, threshold, on, ChannelType.InputChannel);
+				g = new Gate(0, 0, input_channel, threshold, on, ChannelType.Input);
 			}
       if (channel >= minChannel && channel <= maxChannel)
       {
-        g = new Gate(0, 0, channel, threshold, on, ChannelType.SpeakerChannel);
+        g = new Gate(0, 0, channel, threshold, on, ChannelType.Output);
       }
 
       if (g != null)
@@ -1333,11 +1333,11 @@ namespace CalveZa
 
 			if (input_channel >= minInputChannel && input_channel <= maxInputChannel)
 			{
-				gt = new GateTime(0, 0, input_channel, release, ChannelType.InputChannel);
+				gt = new GateTime(0, 0, input_channel, release, ChannelType.Input);
 			}
       if (channel >= minChannel && channel <= maxChannel)
       {
-        gt = new GateTime(0, 0, channel, release, ChannelType.SpeakerChannel);
+        gt = new GateTime(0, 0, channel, release, ChannelType.Output);
       }
 
       if (gt != null)
@@ -1871,11 +1871,11 @@ namespace CalveZa
 
 			if (input_channel >= minInputChannel && input_channel <= maxInputChannel)
 			{
-				cn = new ChannelName(0, 0, input_channel, name, ChannelType.InputChannel);
+				cn = new ChannelName(0, 0, input_channel, name, ChannelType.Input);
 			}
       if (channel >= minChannel && channel <= maxChannel)
       {
-        cn = new ChannelName(0, 0, channel, name, ChannelType.SpeakerChannel);
+        cn = new ChannelName(0, 0, channel, name, ChannelType.Output);
       }
 
       if (cn != null)
@@ -2197,11 +2197,11 @@ namespace CalveZa
 									{
 										if (channel > 0)
 										{
-											mgd.AddFunction(new VolumeFunctionData(device, channel, ChannelType.SpeakerChannel));
+											mgd.AddFunction(new VolumeFunctionData(device, channel, ChannelType.Output));
 										}
 									  else if (input > 0)
 										{
-											mgd.AddFunction(new VolumeFunctionData(device, input, ChannelType.InputChannel));
+											mgd.AddFunction(new VolumeFunctionData(device, input, ChannelType.Input));
 										}
 									}
 
@@ -2322,11 +2322,11 @@ namespace CalveZa
                 {
                   if (channel > 0)
                   {
-                    vgd.AddFunction(new VolumeFunctionData(device, channel, ChannelType.SpeakerChannel));
+                    vgd.AddFunction(new VolumeFunctionData(device, channel, ChannelType.Output));
                   }
                   else if (input > 0)
                   {
-                    vgd.AddFunction(new VolumeFunctionData(device, input, ChannelType.InputChannel));
+                    vgd.AddFunction(new VolumeFunctionData(device, input, ChannelType.Input));
                   }
 
                 }

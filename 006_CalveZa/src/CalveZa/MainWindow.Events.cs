@@ -1079,7 +1079,7 @@ namespace CalveZa
                 {
                     string name = "";
                     string series = null;
-                    if (xmlGetDeviceName(device, out series, out name))
+                    if (xmlGetDeviceName(device, out name, out series))
                         add.FeedDevice(series, hexCode, name);
                 }
             }

@@ -412,7 +412,7 @@ namespace CalveZa
             }
 
             // Only this subset of the device data is handed to the focus panel. Crossovers are
-            // included only when they belong to a speaker channel with DspAddrLsb 3 or 4.
+            // included only when they are the special (focus) ones with DspAddrLsb 3 or 4.
             if (device.IsLineFocusDevice)
             {
                 List<DataType> dataList = new List<DataType>();
@@ -427,7 +427,7 @@ namespace CalveZa
                         dataList.Add(data);
                     if (data is Xover)
                     {
-                        if (data.ChannelType == ChannelType.Speaker)
+                        if (data.ChannelType == ChannelType.Special)
                         {
                             if (data.DspAddrLsb == 3 || data.DspAddrLsb == 4)
                                 dataList.Add(data);

@@ -10,7 +10,7 @@ using Calderix.Communication.Types;
 using Calderix.GUI;
 using Calderix.Focus;
 using Calderix.SpeakerArray;
-using static CalveZa.ChannelList;
+using CalveZa.ChannelList;
 
 namespace CalveZa
 {

@@ -1,4 +1,3 @@
-using DalmeLia;
 
 namespace CalveZa {
     /// <summary>

@@ -1,6 +1,5 @@
 using Calderix.Communication.Types;
 using CalveZa.ChannelList;
-using CalderixGui;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -577,7 +577,7 @@ namespace Calderix.GUI
         {
             if (channel == 0)
             {
-                ChannelType type = ChannelType.Channel;
+                ChannelType type = ChannelType.Output;
                 int count = outputs;
                 if (readingInputSection)
                 {
@@ -591,7 +591,7 @@ namespace Calderix.GUI
             }
             else
             {
-                addData(new Volume(deviceAddr, getDspAddrMsb(channel), channel, 0.0f, true, ChannelType.Channel));
+                addData(new Volume(deviceAddr, getDspAddrMsb(channel), channel, 0.0f, true, ChannelType.Output));
             }
         }
 
@@ -602,7 +602,7 @@ namespace Calderix.GUI
             int function = index;
             if (channel == 0)
             {
-                ChannelType type = ChannelType.Channel;
+                ChannelType type = ChannelType.Output;
                 int count = outputs;
                 if (readingInputSection)
                 {
@@ -616,7 +616,7 @@ namespace Calderix.GUI
             }
             else
             {
-                addData(new Filter(deviceAddr, getDspAddrMsb(channel), function, channel, index, freq, q, 0.0f, false, ChannelType.Channel));
+                addData(new Filter(deviceAddr, getDspAddrMsb(channel), function, channel, index, freq, q, 0.0f, false, ChannelType.Output));
             }
         }
 
@@ -772,7 +772,7 @@ namespace Calderix.GUI
             {
                 if (channel == 0)
                 {
-                    ChannelType type = ChannelType.Channel;
+                    ChannelType type = ChannelType.Output;
                     int count = outputs;
                     if (readingInputSection)
                     {
@@ -806,12 +806,12 @@ namespace Calderix.GUI
                 {
                     if (filter == "HighPass")
                     {
-                        addData(new Xover(deviceAddr, getDspAddrMsb(channel), dspAddrLsb, channel, freq, XoverType.HighPass, false, ChannelType.Channel));
+                        addData(new Xover(deviceAddr, getDspAddrMsb(channel), dspAddrLsb, channel, freq, XoverType.HighPass, false, ChannelType.Output));
 
                     }
                     else if (filter == "LowPass")
                     {
-                        addData(new Xover(deviceAddr, getDspAddrMsb(channel), dspAddrLsb, channel, freq, XoverType.LowPass, false, ChannelType.Channel));
+                        addData(new Xover(deviceAddr, getDspAddrMsb(channel), dspAddrLsb, channel, freq, XoverType.LowPass, false, ChannelType.Output));
                     }
                 }
             }
@@ -821,7 +821,7 @@ namespace Calderix.GUI
         {
             if (channel == 0)
             {
-                ChannelType type = ChannelType.Channel;
+                ChannelType type = ChannelType.Output;
                 int count = outputs;
                 if (readingInputSection)
                 {
@@ -835,7 +835,7 @@ namespace Calderix.GUI
             }
             else
             {
-                addData(new SystemDelay(deviceAddr, getDspAddrMsb(channel), channel, 0.0f, false, maxDelay, ChannelType.Channel));
+                addData(new SystemDelay(deviceAddr, getDspAddrMsb(channel), channel, 0.0f, false, maxDelay, ChannelType.Output));
             }
         }
 
@@ -863,7 +863,7 @@ namespace Calderix.GUI
         {
             if (channel == 0)
             {
-                ChannelType type = ChannelType.Channel;
+                ChannelType type = ChannelType.Output;
                 int count = outputs;
                 if (readingInputSection)
                 {
@@ -877,7 +877,7 @@ namespace Calderix.GUI
             }
             else
             {
-                addData(new Dynamic(deviceAddr, getDspAddrMsb(channel), channel, 24.0f, 24.0f, 2, false, ChannelType.Channel));
+                addData(new Dynamic(deviceAddr, getDspAddrMsb(channel), channel, 24.0f, 24.0f, 2, false, ChannelType.Output));
             }
         }
 
@@ -885,7 +885,7 @@ namespace Calderix.GUI
         {
             if (channel == 0)
             {
-                ChannelType type = ChannelType.Channel;
+                ChannelType type = ChannelType.Output;
                 int count = outputs;
                 if (readingInputSection)
                 {
@@ -899,7 +899,7 @@ namespace Calderix.GUI
             }
             else
             {
-                addData(new DynamicTime(deviceAddr, getDspAddrMsb(channel), channel, 20.0, 200.0, ChannelType.Channel));
+                addData(new DynamicTime(deviceAddr, getDspAddrMsb(channel), channel, 20.0, 200.0, ChannelType.Output));
             }
         }
 
@@ -907,7 +907,7 @@ namespace Calderix.GUI
         {
             if (channel == 0)
             {
-                ChannelType type = ChannelType.Channel;
+                ChannelType type = ChannelType.Output;
                 int count = outputs;
                 if (readingInputSection)
                 {
@@ -921,7 +921,7 @@ namespace Calderix.GUI
             }
             else
             {
-                addData(new DynamicGain(deviceAddr, getDspAddrMsb(channel), channel, 0.0f, ChannelType.Channel));
+                addData(new DynamicGain(deviceAddr, getDspAddrMsb(channel), channel, 0.0f, ChannelType.Output));
             }
         }
 
@@ -929,7 +929,7 @@ namespace Calderix.GUI
         {
             if (channel == 0)
             {
-                ChannelType type = ChannelType.Channel;
+                ChannelType type = ChannelType.Output;
                 int count = outputs;
                 if (readingInputSection)
                 {
@@ -943,7 +943,7 @@ namespace Calderix.GUI
             }
             else
             {
-                addData(new Gate(deviceAddr, getDspAddrMsb(channel), channel, -80.0f, false, ChannelType.Channel));
+                addData(new Gate(deviceAddr, getDspAddrMsb(channel), channel, -80.0f, false, ChannelType.Output));
             }
         }
 
@@ -951,7 +951,7 @@ namespace Calderix.GUI
         {
             if (channel == 0)
             {
-                ChannelType type = ChannelType.Channel;
+                ChannelType type = ChannelType.Output;
                 int count = outputs;
                 if (readingInputSection)
                 {
@@ -965,7 +965,7 @@ namespace Calderix.GUI
             }
             else
             {
-                addData(new GateTime(deviceAddr, getDspAddrMsb(channel), channel, 5, ChannelType.Channel));
+                addData(new GateTime(deviceAddr, getDspAddrMsb(channel), channel, 5, ChannelType.Output));
             }
         }
 
@@ -979,7 +979,7 @@ namespace Calderix.GUI
             {
                 for (int i = 1; i <= outputs; i++)
                 {
-                    addData(new Generator(deviceAddr, getDspAddrMsb(i), i, 1000, -80.0f, 0, ChannelType.Channel), true);
+                    addData(new Generator(deviceAddr, getDspAddrMsb(i), i, 1000, -80.0f, 0, ChannelType.Output), true);
                 }
             }
             else
@@ -998,12 +998,12 @@ namespace Calderix.GUI
             {
                 for (int i = 1; i <= outputs; i++)
                 {
-                    addData(new GeneratorSwitch(deviceAddr, i, i, ChannelType.Channel), true);
+                    addData(new GeneratorSwitch(deviceAddr, i, i, ChannelType.Output), true);
                 }
             }
             else
             {
-                addData(new GeneratorSwitch(deviceAddr, channel, channel, ChannelType.Channel));
+                addData(new GeneratorSwitch(deviceAddr, channel, channel, ChannelType.Output));
             }
         }
 
@@ -1077,7 +1077,7 @@ namespace Calderix.GUI
         {
             if (channel == 0)       // all channels - use own channel names
             {
-                ChannelType type = ChannelType.Channel;
+                ChannelType type = ChannelType.Output;
                 int count = outputs;
                 if (readingInputSection)
                 {
@@ -1098,7 +1098,7 @@ namespace Calderix.GUI
                     }
                     ChannelName d = new ChannelName(deviceAddr, nameChannel, i, namePrefix + i.ToString(), type);
                     addData(d, true);
-                    if (d.ChannelType == ChannelType.Channel)
+                    if (d.ChannelType == ChannelType.Output)
                     {
                         outputChannelNameList.Add(d);
                     }
@@ -1107,7 +1107,7 @@ namespace Calderix.GUI
             else
             {
                 int nameChannel = channel;
-                ChannelName d = new ChannelName(deviceAddr, nameChannel, channel, "Channel " + channel.ToString(), ChannelType.Channel);
+                ChannelName d = new ChannelName(deviceAddr, nameChannel, channel, "Channel " + channel.ToString(), ChannelType.Output);
                 addData(d);
                 outputChannelNameList.Add(d);
             }
@@ -1780,7 +1780,7 @@ namespace Calderix.GUI
                     // Filters or crossovers declared after the graph are not shown.
                     foreach (DataType dt in data)
                     {
-                        if (dt.DeviceAddr == deviceAddr && dt.ChannelType == ChannelType.Channel)
+                        if (dt.DeviceAddr == deviceAddr && dt.ChannelType == ChannelType.Output)
                         {
                             if (dt is Filter || dt is Xover || dt is ChannelName)
                             {
@@ -2146,7 +2146,7 @@ namespace Calderix.GUI
                 string img = "";
                 string highlight = "";
                 string line = "";
-                GuiFaderScaleDrawStyle scaleStyle = GuiFaderScaleDrawStyle.Default;
+                GuiFaderScaleDrawStyle scaleStyle = GuiFaderScaleDrawStyle.None;
                 int x = 0;
                 int y = 0;
                 int range = 0;
@@ -2204,7 +2204,7 @@ namespace Calderix.GUI
                     {
                         if (xml.Value == "eq")
                         {
-                            scaleStyle = GuiFaderScaleDrawStyle.Equalizer;
+                            scaleStyle = GuiFaderScaleDrawStyle.EQ;
                         }
                     }
                 }
@@ -2236,7 +2236,7 @@ namespace Calderix.GUI
                 float min = 0;
                 float max = 0;
                 float value = 0;
-                GuiAdjustScale adjustScale = GuiAdjustScale.Linear;
+                GuiAdjustScale adjustScale = GuiAdjustScale.Lin;
 
                 while (xml.MoveToNextAttribute())
                 {
@@ -2280,7 +2280,7 @@ namespace Calderix.GUI
                     {
                         if (xml.Value == "log")
                         {
-                            adjustScale = GuiAdjustScale.LogFrequ;
+                            adjustScale = GuiAdjustScale.Log;
                         }
                         else if (xml.Value == "scaled")
                         {
@@ -2764,7 +2764,7 @@ namespace Calderix.GUI
             double value = 0.0;
             int flags = 0;
 
-            ChannelType channelType = ChannelType.Channel;
+            ChannelType channelType = ChannelType.Output;
             double maxDelay = 640.62;
 
             while (xml.MoveToNextAttribute())
@@ -3098,7 +3098,7 @@ namespace Calderix.GUI
                             switch (s.FunctionType)
                             {
                                 case FunctionStatusType.Equalizer:
-                                    if (d is Filter && d.ChannelType == ChannelType.Channel)
+                                    if (d is Filter && d.ChannelType == ChannelType.Output)
                                     {
                                         s.ConnectData(d);
                                     }
@@ -3110,7 +3110,7 @@ namespace Calderix.GUI
                                     }
                                     break;
                                 case FunctionStatusType.Delay:
-                                    if (d is SystemDelay && d.ChannelType == ChannelType.Channel)
+                                    if (d is SystemDelay && d.ChannelType == ChannelType.Output)
                                     {
                                         s.ConnectData(d);
                                     }
@@ -3118,7 +3118,7 @@ namespace Calderix.GUI
                                 case FunctionStatusType.Dynamic:
                                     if (d is Dynamic || d is Gate)
                                     {
-                                        if (d.ChannelType == ChannelType.Channel)
+                                        if (d.ChannelType == ChannelType.Output)
                                         {
                                             s.ConnectData(d);
                                         }
@@ -3131,7 +3131,7 @@ namespace Calderix.GUI
                                     }
                                     break;
                                 case FunctionStatusType.Xover:
-                                    if (d is Xover && d.ChannelType == ChannelType.Channel)
+                                    if (d is Xover && d.ChannelType == ChannelType.Output)
                                     {
                                         s.ConnectData(d);
                                     }

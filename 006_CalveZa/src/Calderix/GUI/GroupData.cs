@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using Calderix.Communication.Connections;
-using Calderix.Communication.Connections.UDP;
-using Calderix.Communication.Messages;
-using Calderix.Communication.Utilities;
 using Calderix.Communication.Types;
 
 namespace Calderix.GUI

@@ -299,7 +299,7 @@ namespace Calderix.GUI
                 float max = 0f;
                 float val = 0f;
                 bool scale = false;
-                GuiFaderScaleDrawStyle scaleDrawStyle = GuiFaderScaleDrawStyle.LinLog;
+                GuiFaderScaleDrawStyle scaleDrawStyle = GuiFaderScaleDrawStyle.None;
 
                 // Attributes may come in any order; repeated names keep the last value. Conversion
                 // failures throw and end the whole build through the constructor's catch.
@@ -324,11 +324,11 @@ namespace Calderix.GUI
                     if (xml.Name == "value")
                         val = (float)Convert.ToDouble(xml.Value, provider);
                     // Any scale value other than "log" leaves the fader linear, and any scalestyle
-                    // other than "eq" keeps LinLog.
+                    // other than "eq" keeps None.
                     if (xml.Name == "scale" && xml.Value == "log")
                         scale = true;
                     if (xml.Name == "scalestyle" && xml.Value == "eq")
-                        scaleDrawStyle = GuiFaderScaleDrawStyle.Eq;
+                        scaleDrawStyle = GuiFaderScaleDrawStyle.EQ;
                 }
                 GuiFader fader = new GuiFader(skin.Image(bg), skin.Image(highlight), range, x, y, min, max, scale);
                 // Value is set after construction, so min, max and the log flag are already known

@@ -1,6 +1,4 @@
 using System.Windows.Forms;
-using CalveZa.Device;
-using CalderixGui;
 namespace Calderix.GUI {
     /// <summary>
     /// The operation a combine event requests; CreateFocusStack and CreateSubArray both build a new

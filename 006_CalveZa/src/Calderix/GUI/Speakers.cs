@@ -7,7 +7,7 @@ using System.Xml;
 using System.Drawing;
 using System.IO;
 using Calderix.SpeakerArray;
-using Calderix.DalmeLia;
+using static Calderix.DalmeLia;
 using CalveZa;
 using System.Collections.Concurrent;
 namespace Calderix.GUI
@@ -490,7 +490,7 @@ namespace Calderix.GUI
                         {(int)1,new StatusToggleState(1, skin.Image("icon_speaker_orange.png"), skin.Image("icon_speaker_orange.png"))},
                         {(int)2,new StatusToggleState(2, skin.Image("icon_speaker_red.png"), skin.Image("icon_speaker_red.png"))}
                     },
-                FunctionStatusType.DeviceStatus);
+                FunctionStatusType.Status);
                 statusToggle.DrawBorder = false;
                 statusToggle.CatchNoMouse = true;
                 statusToggle.SetIsGroup();
@@ -524,7 +524,7 @@ namespace Calderix.GUI
                 ComDeviceStatus status = null;
                 Controls controls = null;
                 Standby standby = null;
-                JalsatiaAmpStatus jalsatiaAmpStatus = null;
+                BittnerAmpStatus jalsatiaAmpStatus = null;
                 ChannelName channelName = null;
                 SpeakerPosition position = null;
 
@@ -553,9 +553,9 @@ namespace Calderix.GUI
                                 // left to whoever polls that flag.
                                 o.NewData += new EventHandler(d_NewData);
                             }
-                            if (o is JalsatiaAmpStatus)
+                            if (o is BittnerAmpStatus)
                             {
-                                jalsatiaAmpStatus = (o as JalsatiaAmpStatus);
+                                jalsatiaAmpStatus = (o as BittnerAmpStatus);
                                 o.NewData += new EventHandler(d_NewData);
                             }
                             if (o is Standby)

@@ -1,3 +1,4 @@
+using Calderix.Communication;
 using Calderix.Communication.Types;
 using Calderix.GUI;
 using CalveZa.Properties;

@@ -1,7 +1,6 @@
 using Calderix.Communication.Types;
 using Calderix.Firmware;
 using Calderix.GUI;
-using Calderix.GUI.Controls.ChannelList;
 using System.Collections.Generic;
 using System.Windows.Forms;
 

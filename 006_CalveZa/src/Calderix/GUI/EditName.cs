@@ -1,0 +1,43 @@
+using System;
+using System.Windows.Forms;
+
+namespace Calderix.GUI
+{
+    /// <summary>
+    /// Edits one name (device alias, channel name, remote switch name). NewName is the trimmed
+    /// text; OK is enabled only while it is not empty.
+    /// </summary>
+    public partial class EditName : Form
+    {
+        private string name;
+        private Dict dict;
+
+        public EditName(string name, Dict dict)
+        {
+            this.name = name;
+            this.dict = dict;
+
+            InitializeComponent();
+
+            this.Text = dict.Get(166);
+            buttonOk.Text = dict.Get(86);
+            buttonCancel.Text = dict.Get(87);
+        }
+
+        public string NewName
+        {
+            get { return textBoxName.Text.Trim(); }
+        }
+
+        private void EditName_Load(object sender, EventArgs e)
+        {
+            textBoxName.Text = name;
+            textBoxName.SelectAll();
+        }
+
+        private void textBoxName_TextChanged(object sender, EventArgs e)
+        {
+            buttonOk.Enabled = NewName != "";
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System.ComponentModel;
+using System.Windows.Forms;
+
+namespace CalveZa.AdvancedSettings
+{
+    /// <summary>
+    /// The value is the row's AdvancedSettingsData; the cell shows the password lock status
+    /// ("-" when the device lacks the setting).
+    /// </summary>
+    class AdvancedSettingsGridViewPasswordCell : DataGridViewTextBoxCell
+    {
+        protected override object GetFormattedValue(object value, int rowIndex,
+            ref DataGridViewCellStyle cellStyle, TypeConverter valueTypeConverter,
+            TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
+        {
+            AdvancedSettingsData d = value as AdvancedSettingsData;
+            if (d != null)
+            {
+                return d.GetLockString();
+            }
+            return base.GetFormattedValue(value, rowIndex, ref cellStyle, valueTypeConverter,
+                formattedValueTypeConverter, context);
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace CalveZa
+{
+    public delegate void CollisionEventHandler(object sender, CollisionEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace CalveZa
+{
+    public delegate void NewDeviceEventHandler(object sender, NewDeviceEventArgs e);
+}

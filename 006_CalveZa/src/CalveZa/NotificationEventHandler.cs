@@ -1,0 +1,4 @@
+namespace CalveZa
+{
+    public delegate void NotificationEventHandler(object sender, NotificationEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace Calderix.Communication
+{
+    public delegate void DataCanceledEventHandler(object sender, DataCanceledEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace Calderix.Communication
+{
+    public delegate void DataReceivedEventHandler(object sender, DataReceivedEventArgs e);
+}

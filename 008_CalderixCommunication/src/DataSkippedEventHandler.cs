@@ -1,0 +1,4 @@
+namespace Calderix.Communication
+{
+    public delegate void DataSkippedEventHandler(object sender, DataSkippedEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace Calderix.Communication
+{
+    public delegate void FdcpAcknowledgeEventHandler(object sender, FdcpAcknowledgeEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace Calderix.Communication
+{
+    public delegate void NodeChangedEventHandler(IComProvider sender, NodeChangedEventArgs e);
+}

@@ -1,0 +1,83 @@
+using System;
+
+using Calderix.Communication.Commands;
+
+namespace Calderix.Communication.Types
+{
+    /// <summary>
+    /// Name of an input or output channel. The name channel is the device's number of the name
+    /// (inputs follow the outputs) and the address MSB; Channel is the input or output number.
+    /// Names are sent with the 20-byte layout of SetOutputChannelName.
+    /// </summary>
+    public class ChannelName : DataType
+    {
+        public const int MaxLength = 16;
+
+        public ChannelName(int deviceAddr, int nameChannel, int channel, string name, ChannelType channelType)
+            : base(typeof(SetChannelName), typeof(GetChannelName), deviceAddr, nameChannel, 1, channel, 1, channelType)
+        {
+            this.Name = name;
+        }
+
+        private string name;
+        public string Name
+        {
+            get { return name; }
+            // Longer names are cut to 16 characters and trailing whitespace is removed. An empty
+            // name becomes "Channel 3", or "Input 3" for an input.
+            set
+            {
+                lock (lockObject)
+                {
+                    string newName = value == null ? "" : value;
+                    if (newName.Length > MaxLength)
+                    {
+                        newName = newName.Substring(0, MaxLength);
+                    }
+                    newName = newName.TrimEnd(new char[0]);
+                    if (newName == "")
+                    {
+                        newName = (this.ChannelType == ChannelType.Input ? "Input " : "Channel ") + this.Channel.ToString();
+                    }
+                    name = newName;
+                    this.Changed = true;
+                }
+                this.emitNewData();
+            }
+        }
+
+        public override event EventHandler NewData;
+        private void emitNewData()
+        {
+            if (this.NewData != null)
+            {
+                this.NewData(this, new EventArgs());
+            }
+        }
+
+        /// <summary>
+        /// Copies the name as it is, without the setter's rules, and leaves Changed as it was.
+        /// </summary>
+        public override void Load(DataType data, DataTypeNewDataEventTrigger trigger)
+        {
+            ChannelName channelName = data as ChannelName;
+            if (channelName == null) return;
+
+            lock (lockObject)
+            {
+                this.name = channelName.Name;
+            }
+            this.emitNewData();
+        }
+
+        public override string ToString()
+        {
+            return Name;
+        }
+
+        public override string GetDescription()
+        {
+            return this.ChannelType.ToString() + " " + String.Format("channel name {0}", this.Channel);
+        }
+    }
+}

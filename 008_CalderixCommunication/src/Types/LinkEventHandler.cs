@@ -1,0 +1,4 @@
+namespace Calderix.Communication.Types
+{
+    public delegate void LinkEventHandler(object sender, LinkEventArgs e);
+}

@@ -1,0 +1,8 @@
+namespace Calderix.Communication.Types
+{
+    public enum XoverType
+    {
+        HighPass,
+        LowPass,
+    }
+}

@@ -1,0 +1,187 @@
+namespace Calderix.Remote
+{
+    partial class EditRouting
+    {
+        private System.ComponentModel.IContainer components = null;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Windows Form Designer generated code
+
+        private void InitializeComponent()
+        {
+            this.labelDevice = new System.Windows.Forms.Label();
+            this.numericDevice = new System.Windows.Forms.NumericUpDown();
+            this.labelChannels = new System.Windows.Forms.Label();
+            this.channelSelector = new ChannelSelector();
+            this.labelInput = new System.Windows.Forms.Label();
+            this.numericInput = new System.Windows.Forms.NumericUpDown();
+            this.labelGain = new System.Windows.Forms.Label();
+            this.numericGain = new System.Windows.Forms.NumericUpDown();
+            this.checkBoxOn = new System.Windows.Forms.CheckBox();
+            this.buttonOk = new System.Windows.Forms.Button();
+            this.buttonCancel = new System.Windows.Forms.Button();
+            ((System.ComponentModel.ISupportInitialize)(this.numericDevice)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.numericInput)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.numericGain)).BeginInit();
+            this.SuspendLayout();
+            // 
+            // labelDevice
+            // 
+            this.labelDevice.AutoSize = true;
+            this.labelDevice.Location = new System.Drawing.Point(12, 14);
+            this.labelDevice.Name = "labelDevice";
+            this.labelDevice.Size = new System.Drawing.Size(54, 13);
+            this.labelDevice.TabIndex = 0;
+            this.labelDevice.Text = "Device ID";
+            // 
+            // numericDevice
+            // 
+            this.numericDevice.Location = new System.Drawing.Point(110, 12);
+            this.numericDevice.Maximum = new decimal(new int[] { 254, 0, 0, 0 });
+            this.numericDevice.Name = "numericDevice";
+            this.numericDevice.Size = new System.Drawing.Size(70, 20);
+            this.numericDevice.TabIndex = 1;
+            // 
+            // labelChannels
+            // 
+            this.labelChannels.AutoSize = true;
+            this.labelChannels.Location = new System.Drawing.Point(12, 42);
+            this.labelChannels.Name = "labelChannels";
+            this.labelChannels.Size = new System.Drawing.Size(42, 13);
+            this.labelChannels.TabIndex = 2;
+            this.labelChannels.Text = "Outputs";
+            // 
+            // channelSelector
+            // 
+            this.channelSelector.Location = new System.Drawing.Point(110, 40);
+            this.channelSelector.Name = "channelSelector";
+            this.channelSelector.Size = new System.Drawing.Size(120, 130);
+            this.channelSelector.TabIndex = 3;
+            // 
+            // labelInput
+            // 
+            this.labelInput.AutoSize = true;
+            this.labelInput.Location = new System.Drawing.Point(12, 182);
+            this.labelInput.Name = "labelInput";
+            this.labelInput.Size = new System.Drawing.Size(30, 13);
+            this.labelInput.TabIndex = 4;
+            this.labelInput.Text = "Input";
+            // 
+            // numericInput
+            // 
+            this.numericInput.Location = new System.Drawing.Point(110, 180);
+            this.numericInput.Maximum = new decimal(new int[] { 95, 0, 0, 0 });
+            this.numericInput.Minimum = new decimal(new int[] { 1, 0, 0, 0 });
+            this.numericInput.Name = "numericInput";
+            this.numericInput.Size = new System.Drawing.Size(70, 20);
+            this.numericInput.TabIndex = 5;
+            // 
+            // labelGain
+            // 
+            this.labelGain.AutoSize = true;
+            this.labelGain.Location = new System.Drawing.Point(12, 210);
+            this.labelGain.Name = "labelGain";
+            this.labelGain.Size = new System.Drawing.Size(54, 13);
+            this.labelGain.TabIndex = 6;
+            this.labelGain.Text = "Gain [dB]";
+            // 
+            // numericGain
+            // 
+            this.numericGain.DecimalPlaces = 1;
+            this.numericGain.Increment = new decimal(new int[] { 1, 0, 0, 65536 });
+            this.numericGain.Location = new System.Drawing.Point(110, 208);
+            this.numericGain.Maximum = new decimal(new int[] { 12, 0, 0, 0 });
+            this.numericGain.Minimum = new decimal(new int[] { 80, 0, 0, -2147483648 });
+            this.numericGain.Name = "numericGain";
+            this.numericGain.Size = new System.Drawing.Size(70, 20);
+            this.numericGain.TabIndex = 7;
+            // 
+            // checkBoxOn
+            // 
+            this.checkBoxOn.AutoSize = true;
+            this.checkBoxOn.Location = new System.Drawing.Point(110, 236);
+            this.checkBoxOn.Name = "checkBoxOn";
+            this.checkBoxOn.Size = new System.Drawing.Size(68, 17);
+            this.checkBoxOn.TabIndex = 8;
+            this.checkBoxOn.Text = "Patch on";
+            this.checkBoxOn.UseVisualStyleBackColor = true;
+            // 
+            // buttonOk
+            // 
+            this.buttonOk.Anchor = ((System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right));
+            this.buttonOk.DialogResult = System.Windows.Forms.DialogResult.OK;
+            this.buttonOk.Location = new System.Drawing.Point(92, 280);
+            this.buttonOk.Name = "buttonOk";
+            this.buttonOk.Size = new System.Drawing.Size(75, 23);
+            this.buttonOk.TabIndex = 9;
+            this.buttonOk.Text = "OK";
+            this.buttonOk.UseVisualStyleBackColor = true;
+            this.buttonOk.Click += new System.EventHandler(this.buttonOk_Click);
+            // 
+            // buttonCancel
+            // 
+            this.buttonCancel.Anchor = ((System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right));
+            this.buttonCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.buttonCancel.Location = new System.Drawing.Point(173, 280);
+            this.buttonCancel.Name = "buttonCancel";
+            this.buttonCancel.Size = new System.Drawing.Size(75, 23);
+            this.buttonCancel.TabIndex = 10;
+            this.buttonCancel.Text = "Cancel";
+            this.buttonCancel.UseVisualStyleBackColor = true;
+            // 
+            // EditRouting
+            // 
+            this.AcceptButton = this.buttonOk;
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.CancelButton = this.buttonCancel;
+            this.ClientSize = new System.Drawing.Size(260, 315);
+            this.Controls.Add(this.buttonCancel);
+            this.Controls.Add(this.buttonOk);
+            this.Controls.Add(this.checkBoxOn);
+            this.Controls.Add(this.numericGain);
+            this.Controls.Add(this.labelGain);
+            this.Controls.Add(this.numericInput);
+            this.Controls.Add(this.labelInput);
+            this.Controls.Add(this.channelSelector);
+            this.Controls.Add(this.labelChannels);
+            this.Controls.Add(this.numericDevice);
+            this.Controls.Add(this.labelDevice);
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Name = "EditRouting";
+            this.ShowIcon = false;
+            this.ShowInTaskbar = false;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+            this.Text = "Routing";
+            ((System.ComponentModel.ISupportInitialize)(this.numericDevice)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.numericInput)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.numericGain)).EndInit();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+
+        #endregion
+
+        private System.Windows.Forms.Label labelDevice;
+        private System.Windows.Forms.NumericUpDown numericDevice;
+        private System.Windows.Forms.Label labelChannels;
+        private ChannelSelector channelSelector;
+        private System.Windows.Forms.Label labelInput;
+        private System.Windows.Forms.NumericUpDown numericInput;
+        private System.Windows.Forms.Label labelGain;
+        private System.Windows.Forms.NumericUpDown numericGain;
+        private System.Windows.Forms.CheckBox checkBoxOn;
+        private System.Windows.Forms.Button buttonOk;
+        private System.Windows.Forms.Button buttonCancel;
+    }
+}

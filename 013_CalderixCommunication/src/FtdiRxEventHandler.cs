@@ -1,0 +1,4 @@
+namespace Calderix.Communication
+{
+    internal delegate void FtdiRxEventHandler(object sender, FtdiRxEventArgs e);
+}

@@ -1,0 +1,10 @@
+using Xunit;
+
+namespace CalveZa.Tests
+{
+    public class SpeakerDatabaseTests
+    {
+        [Fact]
+        public void Placeholder() { Assert.True(true); }
+    }
+}
