@@ -19,6 +19,7 @@ namespace CalveZa.Tests
     {
         private static readonly Assembly app = typeof(MainWindow).Assembly;
         private static readonly Dict dict = new Dict("ENU");
+        private static readonly string appFolder = Path.GetDirectoryName(new Uri(app.CodeBase).LocalPath);
 
         private static Stream data(string fileName)
         {
@@ -109,11 +110,24 @@ namespace CalveZa.Tests
         [Fact]
         public void ShippedSpeakerDatabaseLoads()
         {
-            DalmeLia db = new DalmeLia(Path.Combine(Path.GetDirectoryName(app.Location), "Speaker", "speaker.dat"));
+            DalmeLia db = new DalmeLia(Path.Combine(appFolder, "Speaker", "speaker.dat"));
             Assert.Equal(4, db.GetSpeakerCount());
             Assert.Equal(0x0300, db.GetCurrentHwVersion(0x0300));
             Assert.Equal("CX-12", db.GetSpeaker(0x0300, 1, 2).Name);
             Assert.Equal("Calderix", db.GetCompanyList().Single().ToString());
+        }
+
+        /// <summary>
+        /// The line data of the focus device (Linedata/&lt;device name&gt;.fln beside the exe) loads into
+        /// the focus view's line data set.
+        /// </summary>
+        [Fact]
+        public void LineDataOfTheFocusDeviceLoads()
+        {
+            Calderix.LineDataManager.LineDataSet line = new Calderix.LineDataManager.LineDataSet();
+            new Calderix.LineDataManager.ReadLine().ReadLineDataSet(Path.Combine(appFolder, "Linedata", "XT-33.fln"), line);
+            Assert.Equal(8, line.spkcount);
+            Assert.Equal(0.785, line.spkarray[8].spkposrel, 3);
         }
 
         /// <summary>

@@ -34,6 +34,7 @@ namespace CalveZa.Tests
 
         public void Dispose()
         {
+            field<System.Windows.Forms.Timer>("timer1").Stop();
             form.Close();
         }
 

@@ -18,6 +18,7 @@ namespace Calderix.AmplifierSetup
 
             InitializeComponent();
 
+            textBoxName.MaxLength = AmplifierPreset.MaxLength;
             textBoxName.Text = ampPreset.Name;
             textBoxName_TextChanged(this, EventArgs.Empty);
             // Presets without valid data hold values outside the boxes' ranges; they start at the

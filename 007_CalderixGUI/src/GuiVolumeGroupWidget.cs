@@ -22,6 +22,7 @@ namespace Calderix.GUI
             {
                 fader = new GuiFader(skin.Image("fader_knob24x12.png"), null, 140, 4, 28, (float)Volume.MinGain, (float)Volume.MaxGain, true);
                 fader.ScaleStyle = GuiFaderScaleDrawStyle.Gain;
+                fader.SetType("Gain");
                 fader.SetIsGroup();
                 fader.Relative = true;
                 Add(fader);

@@ -63,7 +63,6 @@ namespace Calderix.Communication
         /// <summary>Name of the node configuration file in the application's data folder.</summary>
         public const string ConfigFile = "calteza_config.xml";
 
-        private string applicationName;
         private bool monitorDevices;
         private string configFileName;
         private string discoverAddress = IPAddress.Loopback.ToString();
@@ -102,7 +101,6 @@ namespace Calderix.Communication
         /// </summary>
         public CalderixCom(string applicationName, bool monitorDevices)
         {
-            this.applicationName = applicationName;
             this.monitorDevices = monitorDevices;
             configFileName = Path.Combine(Path.Combine(Path.Combine(
                 Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
@@ -495,7 +493,7 @@ namespace Calderix.Communication
                 package.SetNewSendId(GetNextSendId());
             }
             int retry = package.retry < 0 ? DefaultRetry : package.retry;
-            enqueue(new ComSendJob(package, ComSendJob.JobKind.Data, 1));
+            enqueue(new ComSendJob(package, ComSendJob.JobKind.Data, 1 + retry));
             return package.SendId;
         }
 
@@ -610,6 +608,7 @@ namespace Calderix.Communication
         private void node_Acknowledged(ComNode node, ComSendJob job, byte[] receivedBytes, int responseTime)
         {
             int deviceAddr = job.Package.DeviceAddr;
+            ComDeviceStatus assigned = null;
             lock (lockObject)
             {
                 if (job.Done)
@@ -627,16 +626,21 @@ namespace Calderix.Communication
                     job.Device.Pending--;
                 }
                 ComDevice device;
-                if (devices.TryGetValue(deviceAddr, out device))
+                if (devices.TryGetValue(deviceAddr, out device) && device.Node == null)
                 {
-                    if (device.Node == null)
-                    {
-                        device.Node = node;
-                        setNode(device.Status, node);
-                    }
+                    device.Node = node;
+                    assigned = device.Status;
                 }
             }
-            post(delegate { answered(node, job, receivedBytes, responseTime); });
+            post(delegate
+            {
+                // The status raises change events, so it is set on the event thread.
+                if (assigned != null)
+                {
+                    setNode(assigned, node);
+                }
+                answered(node, job, receivedBytes, responseTime);
+            });
         }
 
         private void node_Canceled(ComNode node, ComSendJob job)
@@ -701,6 +705,7 @@ namespace Calderix.Communication
                     deviceFound(node, decoded as DecodedDeviceInfo);
                     break;
                 case ComSendJob.JobKind.Ping:
+                    ComDeviceStatus status = null;
                     lock (lockObject)
                     {
                         ComDevice device;
@@ -708,12 +713,13 @@ namespace Calderix.Communication
                         {
                             device.PingPending = false;
                             device.MissedPings = 0;
-                            DecodedDeviceInfo info = decoded as DecodedDeviceInfo;
-                            if (info != null)
-                            {
-                                device.Status.SetDeviceInfo(info);
-                            }
+                            status = device.Status;
                         }
+                    }
+                    DecodedDeviceInfo info = decoded as DecodedDeviceInfo;
+                    if (status != null && info != null)
+                    {
+                        status.SetDeviceInfo(info);
                     }
                     setOnline(package.DeviceAddr, true, responseTime);
                     break;
@@ -913,6 +919,7 @@ namespace Calderix.Communication
         /// </summary>
         public void ReAssignDevice(int deviceAddr)
         {
+            ComDeviceStatus status = null;
             lock (lockObject)
             {
                 ComDevice device;
@@ -920,9 +927,13 @@ namespace Calderix.Communication
                 {
                     device.Node = null;
                     device.MissedPings = 0;
-                    device.Status.Node = "";
-                    device.Status.NodeName = "";
+                    status = device.Status;
                 }
+            }
+            if (status != null)
+            {
+                status.Node = "";
+                status.NodeName = "";
             }
         }
 

@@ -290,9 +290,13 @@ namespace Calderix.Communication
             dataTypeEmulation.Update();
         }
 
+        /// <summary>
+        /// Empty: the device list cells hold the status as their value and paint its text
+        /// themselves over the base paint, which draws this string.
+        /// </summary>
         public override string ToString()
         {
-            return String.Format("ID {0} {1}", deviceAddr, deviceName);
+            return "";
         }
     }
 }

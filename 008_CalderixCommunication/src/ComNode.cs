@@ -54,11 +54,6 @@ namespace Calderix.Communication
             get { return comNodeInfo; }
         }
 
-        public IComProvider Provider
-        {
-            get { return provider; }
-        }
-
         /// <summary>
         /// Starts the send thread; derived nodes call it at the end of their constructor.
         /// </summary>

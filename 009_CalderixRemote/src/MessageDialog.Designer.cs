@@ -31,6 +31,7 @@ namespace Calderix.Remote
             this.textBoxMessages.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
             this.textBoxMessages.Size = new System.Drawing.Size(396, 143);
             this.textBoxMessages.TabIndex = 0;
+            this.textBoxMessages.TabStop = false;
             // 
             // buttonOk
             // 

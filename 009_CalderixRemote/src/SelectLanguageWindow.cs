@@ -14,7 +14,8 @@ namespace Calderix.Remote
         {
             InitializeComponent();
 
-            this.Text = dict.Get(111);
+            // The menu text that opens the dialog, without its trailing dots.
+            this.Text = dict.Get(111).TrimEnd('.');
             buttonOk.Text = dict.Get(86);
             buttonCancel.Text = dict.Get(87);
 

@@ -225,7 +225,8 @@ namespace Calderix.Focus
             {
                 // Rows cannot be added, deleted or resized by the user, and only one full row can
                 // be selected at a time.
-                grid.AutoSize = true;
+                // Not auto-sized: docked to fill anyway, and Mono repaints an auto-sized grid endlessly.
+                grid.AutoSize = false;
                 grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
                 grid.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
                 grid.CellBorderStyle = DataGridViewCellBorderStyle.Single;
@@ -419,8 +420,9 @@ namespace Calderix.Focus
                     else
                     {
                         grid.Rows.Add(data);
-                        // The new row is fixed at 15 px, and rows cannot be resized by the user.
-                        grid.Rows[grid.Rows.Count - 1].Height = 15;
+                        // The new row is fixed at 18 px (Mono draws no text in 15), and rows cannot
+                        // be resized by the user.
+                        grid.Rows[grid.Rows.Count - 1].Height = 18;
                     }
                 }
                 catch

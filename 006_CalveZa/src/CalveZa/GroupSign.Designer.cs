@@ -84,7 +84,7 @@ namespace CalveZa
             this.buttonSign.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
             this.buttonSign.Location = new System.Drawing.Point(12, 226);
             this.buttonSign.Name = "buttonSign";
-            this.buttonSign.Size = new System.Drawing.Size(75, 23);
+            this.buttonSign.Size = new System.Drawing.Size(110, 23);
             this.buttonSign.TabIndex = 2;
             this.buttonSign.Text = "Sign";
             this.buttonSign.UseVisualStyleBackColor = true;

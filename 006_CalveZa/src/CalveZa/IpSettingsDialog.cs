@@ -19,7 +19,8 @@ namespace CalveZa
         {
             InitializeComponent();
 
-            this.Text = dict.Get(110);
+            // The menu text that opens the dialog, without its trailing dots.
+            this.Text = dict.Get(110).TrimEnd('.');
             buttonClose.Text = dict.Get(150);
         }
 

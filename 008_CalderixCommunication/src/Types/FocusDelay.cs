@@ -15,7 +15,9 @@ namespace Calderix.Communication.Types
         public FocusDelay(int deviceAddr, int channel, int index, double delay)
             : base(typeof(SetFocusDelay), typeof(GetFocusDelay), deviceAddr, channel, index)
         {
-            this.Delay = delay;
+            // The device keeps its value until the focus panel sets a new one, so a new focus delay
+            // is not marked changed.
+            this.delay = delay;
         }
 
         private double delay;

@@ -13,7 +13,9 @@ namespace Calderix.Communication.Types
         public FocusGainLine(int deviceAddr, int channel, int index, double gain)
             : base(typeof(SetGainLine), typeof(GetGainLine), deviceAddr, channel, index)
         {
-            this.Gain = gain;
+            // The device keeps its value until the focus panel sets a new one, so a new focus gain
+            // is not marked changed.
+            this.gain = gain;
         }
 
         private double gain;

@@ -22,9 +22,10 @@ namespace Calderix.GUI
         {
             InitializeComponent();
 
-            this.Text = dict.Get(16);
+            // The menu text that opens the dialog, without its trailing dots.
+            this.Text = dict.Get(16).TrimEnd('.');
             labelId.Text = dict.Get(93);
-            buttonAdd.Text = dict.Get(16);
+            buttonAdd.Text = dict.Get(16).TrimEnd('.');
             buttonClose.Text = dict.Get(150);
 
             foreach (int a in freeDeviceAddr)

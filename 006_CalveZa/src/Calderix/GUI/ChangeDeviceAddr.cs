@@ -18,7 +18,8 @@ namespace Calderix.GUI
         {
             InitializeComponent();
 
-            this.Text = dict.Get(129);
+            // The menu text that opens the dialog, without its trailing dots.
+            this.Text = dict.Get(129).TrimEnd('.');
             labelId.Text = dict.Get(93);
             buttonOk.Text = dict.Get(86);
             buttonCancel.Text = dict.Get(87);

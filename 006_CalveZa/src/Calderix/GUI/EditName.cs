@@ -19,7 +19,8 @@ namespace Calderix.GUI
 
             InitializeComponent();
 
-            this.Text = dict.Get(166);
+            // The menu text that opens the dialog, without its trailing dots.
+            this.Text = dict.Get(166).TrimEnd('.');
             buttonOk.Text = dict.Get(86);
             buttonCancel.Text = dict.Get(87);
         }

@@ -22,7 +22,8 @@ namespace Calderix.GUI
 
             InitializeComponent();
 
-            this.Text = dict.Get(253);
+            // The menu text that opens the dialog, without its trailing dots.
+            this.Text = dict.Get(253).TrimEnd('.');
             columnId.HeaderText = dict.Get(73);
             columnDevice.HeaderText = dict.Get(74);
             columnDeviceName.HeaderText = dict.Get(75);

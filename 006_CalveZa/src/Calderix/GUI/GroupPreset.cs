@@ -42,11 +42,12 @@ namespace Calderix.GUI
 
             if (function == GroupPresetFunction.Save)
             {
-                this.Text = dict.Get(177);
+                // The menu text that opens the dialog, without its trailing dots.
+                this.Text = dict.Get(177).TrimEnd('.');
             }
             else
             {
-                this.Text = dict.Get(176);
+                this.Text = dict.Get(176).TrimEnd('.');
                 labelName.Visible = false;
                 textBoxName.Visible = false;
             }
@@ -81,7 +82,8 @@ namespace Calderix.GUI
                 column.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
                 grid.Columns.Add(column);
             }
-            for (int p = 1; p <= presetCount; p++)
+            // A grid without columns takes no rows.
+            for (int p = 1; p <= presetCount && grid.Columns.Count > 0; p++)
             {
                 int row = grid.Rows.Add();
                 grid.Rows[row].HeaderCell.Value = p.ToString();

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using Calderix.Communication.Types;
 
 namespace CalveZa.AdvancedSettings
 {
@@ -12,6 +13,10 @@ namespace CalveZa.AdvancedSettings
         public PasswordLockDialog()
         {
             InitializeComponent();
+
+            // The device keeps at most this many characters.
+            textBoxPassword.MaxLength = PasswordLockControl.MaxPasswordLength;
+            textBoxConfirm.MaxLength = PasswordLockControl.MaxPasswordLength;
         }
 
         public string PasswordString

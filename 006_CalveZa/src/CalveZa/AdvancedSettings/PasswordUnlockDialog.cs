@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using Calderix.Communication.Types;
 
 namespace CalveZa.AdvancedSettings
 {
@@ -11,6 +12,8 @@ namespace CalveZa.AdvancedSettings
         public PasswordUnlockDialog()
         {
             InitializeComponent();
+
+            textBoxPassword.MaxLength = PasswordLockControl.MaxPasswordLength;
         }
 
         public string PasswordString
