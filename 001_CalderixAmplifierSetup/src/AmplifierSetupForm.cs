@@ -403,7 +403,9 @@ namespace Calderix.AmplifierSetup
 
         private void initGrid(DataGridView grid)
         {
-            grid.AutoSize = true;
+            // Not AutoSize: the docked grid would grow past its panel and lose its scroll bar,
+            // and on Mono it repaints without end, so the options menu is never drawn.
+            grid.AutoSize = false;
             grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             grid.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
             grid.CellBorderStyle = DataGridViewCellBorderStyle.Single;
@@ -446,6 +448,8 @@ namespace Calderix.AmplifierSetup
                 o[3] = new AmpListEntry(sp, AmpListType.Gain);
                 grid.Rows.Add(o);
             }
+            // Mono selects the first row without raising SelectionChanged; the menu needs its entry.
+            grid_SelectionChanged(grid, EventArgs.Empty);
         }
 
         private void initampListColumns()

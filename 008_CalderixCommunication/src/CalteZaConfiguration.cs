@@ -274,7 +274,8 @@ namespace Calderix.Communication
 		//**************************************************************************
 		ToolStripDropDown addNodeMenu()
 		{
-			ToolStripDropDown dropMenu = new ToolStripDropDown();
+			// A menu drop-down: under Mono a plain ToolStripDropDown cuts the item texts.
+			ToolStripDropDown dropMenu = new ToolStripDropDownMenu();
 			foreach (string name in plugins.Keys)
 			{
 				ToolStripMenuItem item = new ToolStripMenuItem(name);

@@ -110,7 +110,9 @@ namespace Calderix.Communication
                     return;
                 }
                 bool answered = false;
-                for (int attempt = 0; attempt < job.Attempts && !answered && !job.Done; attempt++)
+                // A scan is asked on every node even when another node has answered it: a second
+                // answer is a collision.
+                for (int attempt = 0; attempt < job.Attempts && !answered && (!job.Done || job.Kind == ComSendJob.JobKind.Query); attempt++)
                 {
                     if (!comNodeInfo.Active)
                     {

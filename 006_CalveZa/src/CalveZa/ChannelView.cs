@@ -1724,7 +1724,9 @@ namespace CalveZa
 
         private void initGrid()
         {
-            grid.AutoSize = true;
+            // Docked Fill sizes the grid; under Mono an auto-sized grid grows itself in every paint
+            // and the dock shrinks it back, so it would repaint without end.
+            grid.AutoSize = false;
             grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             grid.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
             grid.CellBorderStyle = DataGridViewCellBorderStyle.Single;

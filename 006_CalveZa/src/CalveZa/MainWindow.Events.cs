@@ -1308,7 +1308,7 @@ namespace CalveZa
                                             widget.SetLinkBuf(ldd.Links[widget.LinkId]);
                                         }
                                     }
-                                    if (ldd.Links.ContainsKey(0))
+                                    if (ldd.Links.ContainsKey(0) && device.LinkGroup != null)
                                         device.LinkGroup.SetLinkBuf(ldd.Links[0]);
                                 }
                             }
@@ -1610,7 +1610,7 @@ namespace CalveZa
                                             widget.SetLinkBuf(f.Links[widget.LinkId]);
                                         }
                                     }
-                                    if ((loadFile as LoadFile).Links.ContainsKey(0))
+                                    if ((loadFile as LoadFile).Links.ContainsKey(0) && device.LinkGroup != null)
                                         device.LinkGroup.SetLinkBuf((loadFile as LoadFile).Links[0]);
                                 }
                             }

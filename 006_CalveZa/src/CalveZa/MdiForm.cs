@@ -159,6 +159,22 @@ namespace CalveZa
             }
         }
 
+        // Mono keeps the MDI window manager's LocationChanged and SizeChanged handlers on a form
+        // taken out of its MDI parent (menu_UnDock, undock=1 in the ini); they then read the
+        // missing parent. A floating window has no MDI scroll bars to update, so that fault is
+        // dropped.
+        protected override void OnLocationChanged(EventArgs e)
+        {
+            try { base.OnLocationChanged(e); }
+            catch (NullReferenceException) { if (this.MdiParent != null) throw; }
+        }
+
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            try { base.OnSizeChanged(e); }
+            catch (NullReferenceException) { if (this.MdiParent != null) throw; }
+        }
+
         protected override void OnClosing(CancelEventArgs e)
         {
             base.OnClosing(e);

@@ -55,5 +55,17 @@ namespace Calderix.Communication.Types
         {
             return "password lock status";
         }
+
+        /// <summary>
+        /// The status as the advanced settings grid shows it.
+        /// </summary>
+        public override string ToString()
+        {
+            if (!locked)
+            {
+                return "Unlocked";
+            }
+            return allowUserPresetLoading ? "Locked (user presets allowed)" : "Locked";
+        }
     }
 }

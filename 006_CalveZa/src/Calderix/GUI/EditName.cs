@@ -34,6 +34,8 @@ namespace Calderix.GUI
         {
             textBoxName.Text = name;
             textBoxName.SelectAll();
+            // An empty name raises no TextChanged.
+            buttonOk.Enabled = NewName != "";
         }
 
         private void textBoxName_TextChanged(object sender, EventArgs e)
