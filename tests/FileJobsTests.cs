@@ -66,17 +66,17 @@ namespace CalveZa.Tests
             set("inputsView", Activator.CreateInstance(typeof(MainWindow).Assembly.GetType("CalveZa.InputsView"), All, null, new object[] { parent, devices, dict }, null));
             set("speakers", speakers);
             set("groups", groups);
-            set("saveProjectDialog", new SaveFileDialog());
-            set("loadProjectDialog", new OpenFileDialog());
-            set("exportPresetDialog", new SaveFileDialog());
-            set("importPresetFileDialog", new OpenFileDialog());
+            set("saveProjectDialog", new SaveFileDialog { InitialDirectory = dir });
+            set("loadProjectDialog", new OpenFileDialog { InitialDirectory = dir });
+            set("exportPresetDialog", new SaveFileDialog { InitialDirectory = dir });
+            set("importPresetFileDialog", new OpenFileDialog { InitialDirectory = dir });
             speakers.CombineSpeaker += (SpeakerCombineEventHandler)Delegate.CreateDelegate(typeof(SpeakerCombineEventHandler), window, typeof(MainWindow).GetMethod("speakers_CombineSpeaker", All));
             addDevice(1, 0x0300);
             addDevice(3, 0x0500);
 
             // every 50 ms the next step of the user is tried; a step is done when it found its
             // dialog. A dialog nobody expects (or a step waiting 10 s) is closed and noted, so no
-            // modal dialog stays open.
+            // modal dialog stays open. It is started by the first step, on the test's thread.
             timer.Interval = 50;
             timer.Tick += (s, e) =>
             {
@@ -88,14 +88,13 @@ namespace CalveZa.Tests
                 else if (user.Count == 0 || DateTime.Now - waitingSince > TimeSpan.FromSeconds(10))
                 {
                     user.Clear();
-                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToList())
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList())
                     {
                         unexpected.Add(f.Text);
                         f.Close();
                     }
                 }
             };
-            timer.Start();
         }
 
         public void Dispose()
@@ -135,7 +134,7 @@ namespace CalveZa.Tests
         private void typeFileName(string dialogField, string path)
         {
             FileDialog dialog = (FileDialog)typeof(MainWindow).GetField(dialogField, All).GetValue(window);
-            user.Enqueue(() =>
+            step(() =>
             {
                 Form form = (Form)typeof(FileDialog).GetField("form", All).GetValue(dialog);
                 if (form == null || !form.Visible)
@@ -146,9 +145,15 @@ namespace CalveZa.Tests
             });
         }
 
+        private void step(Func<bool> act)
+        {
+            user.Enqueue(act);
+            timer.Start();
+        }
+
         private void inDialog<T>(Action<T> act) where T : Form
         {
-            user.Enqueue(() =>
+            step(() =>
             {
                 T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
                 if (dialog == null)
@@ -163,7 +168,7 @@ namespace CalveZa.Tests
         /// </summary>
         private void confirmMessageBox()
         {
-            user.Enqueue(() =>
+            step(() =>
             {
                 Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name.Contains("MessageBox"));
                 if (box != null)
@@ -239,7 +244,7 @@ namespace CalveZa.Tests
         {
             string file = Path.Combine(dir, "venue.fproj");
             File.WriteAllText(file,
-                "<fdsp>" +
+                "<?xml version=\"1.0\"?><fdsp>" +
                 "<device id=\"4\" name=\"d2750\" alias=\"D-2.750\"><channel nr=\"2\" name=\"Front R\" />" +
                 "<controls><gain channel=\"2\" gain=\"-2,5\" mute=\"1\" /></controls></device>" +
                 "<device id=\"7\" name=\"atop\" alias=\"XT-33 active\"><controls><gain channel=\"1\" gain=\"-7\" mute=\"1\" /></controls></device>" +
@@ -275,7 +280,7 @@ namespace CalveZa.Tests
         {
             string file = Path.Combine(dir, "fills.fdsp");
             File.WriteAllText(file,
-                "<fdsp><device id=\"1\" name=\"d2750\" alias=\"D-2.750\">" +
+                "<?xml version=\"1.0\"?><fdsp><device id=\"1\" name=\"d2750\" alias=\"D-2.750\">" +
                 "<channel nr=\"1\" name=\"Fill L\" />" +
                 "<controls><gain channel=\"1\" gain=\"-6,5\" mute=\"1\" inv=\"1\" /></controls>" +
                 "<equalizer><filter channel=\"1\" nr=\"2\" gain=\"4,5\" freq=\"2000\" q=\"1,5\" on=\"1\" /></equalizer>" +

@@ -28,6 +28,8 @@ namespace CalveZa.Tests
 
         public FocusTests()
         {
+            // Mono's file dialogs open on the desktop folder and stop with a message box where it is missing.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
             panel = new FocusLinePanel(form, false);
             form.Show();
         }

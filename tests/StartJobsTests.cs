@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -15,7 +14,6 @@ using Calderix;
 using Calderix.Communication;
 using Calderix.Communication.Types;
 using Calderix.GUI;
-using Calderix.Remote;
 using Xunit;
 
 namespace CalveZa.Tests
@@ -66,18 +64,23 @@ namespace CalveZa.Tests
         /// </summary>
         private string run(string user, params string[] args)
         {
-            AppDomain domain = AppDomain.CreateDomain("CalveZa " + user, null, AppDomain.CurrentDomain.SetupInformation);
+            // not shadow copied like the test's domain: the program finds Speaker/ beside it
+            AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
+            setup.ShadowCopyFiles = "false";
+            AppDomain domain = AppDomain.CreateDomain("CalveZa " + user, null, setup);
             domain.SetData("user", user);
+            domain.SetData("language", dict.Get(111));
             domain.DoCallBack(User.Start);
             Exception failure = null;
             Thread program = new Thread(() =>
             {
-                try { domain.ExecuteAssembly(typeof(MainWindow).Assembly.Location, args); }
+                try { domain.ExecuteAssembly(new Uri(typeof(MainWindow).Assembly.CodeBase).LocalPath, args); }
                 catch (Exception e) { failure = e; }
             });
             program.SetApartmentState(ApartmentState.STA);
+            program.IsBackground = true;
             program.Start();
-            Assert.True(program.Join(60000), "CalveZa did not end");
+            Assert.True(program.Join(60000), "CalveZa did not end: " + domain.GetData("result"));
             Assert.Null(failure);
             return (string)domain.GetData("result");
         }
@@ -97,7 +100,7 @@ namespace CalveZa.Tests
 
             private static Form wait(Func<Form, bool> which)
             {
-                DateTime end = DateTime.Now.AddSeconds(30);
+                DateTime end = DateTime.Now.AddSeconds(20);
                 while (DateTime.Now < end)
                 {
                     try
@@ -119,17 +122,38 @@ namespace CalveZa.Tests
                 f.Invoke(new MethodInvoker(act));
             }
 
-            private static ToolStripMenuItem menu(Form main, int index)
+            private static ToolStripMenuItem menuItem(Form main, Func<ToolStripMenuItem, bool> which)
             {
-                return (ToolStripMenuItem)main.MainMenuStrip.Items[index];
+                return main.MainMenuStrip.Items.OfType<ToolStripMenuItem>()
+                    .SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>()).Single(which);
             }
 
+            /// <summary>
+            /// The texts of the items, without the ones a maximised view merges into the menu.
+            /// </summary>
             private static string texts(ToolStripItemCollection items)
             {
-                return string.Join(",", items.Cast<ToolStripItem>().Select(i => i.Text));
+                return string.Join(",", items.Cast<ToolStripItem>().Where(i => !string.IsNullOrEmpty(i.Text)).Select(i => i.Text));
             }
 
             private static void play()
+            {
+                try
+                {
+                    act();
+                }
+                catch (Exception e)
+                {
+                    // what was open then, for the test's message; the forms are closed so the
+                    // program ends
+                    List<Form> open = Application.OpenForms.Cast<Form>().ToList();
+                    AppDomain.CurrentDomain.SetData("result", (e.InnerException ?? e).ToString() + ": " + string.Join(", ", open.Select(f => f.GetType().Name + " " + f.Text)));
+                    foreach (Form f in open)
+                        f.BeginInvoke(new MethodInvoker(f.Close));
+                }
+            }
+
+            private static void act()
             {
                 string result = "";
                 string user = (string)AppDomain.CurrentDomain.GetData("user");
@@ -161,8 +185,9 @@ namespace CalveZa.Tests
                         get<ToolStrip>(main, "toolStrip").Items["Channels"].PerformClick();
                     });
                     // Window > Undock window (F11), then Additional > Language: Deutsch, OK
-                    on(main, () => menu(main, 4).DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.ShortcutKeys == Keys.F11).PerformClick());
-                    main.BeginInvoke(new MethodInvoker(() => menu(main, 5).DropDownItems[0].PerformClick()));
+                    string languageText = (string)AppDomain.CurrentDomain.GetData("language");
+                    on(main, () => menuItem(main, i => i.ShortcutKeys == Keys.F11).PerformClick());
+                    main.BeginInvoke(new MethodInvoker(() => menuItem(main, i => i.Text == languageText).PerformClick()));
                     Form language = wait(f => f.GetType().Name == "SelectLanguageWindow");
                     on(language, () =>
                     {
@@ -170,6 +195,8 @@ namespace CalveZa.Tests
                         combo.SelectedItem = combo.Items.Cast<object>().Single(i => i.ToString() == "Deutsch");
                         ((Button)language.Controls.Find("buttonOk", true).Single()).PerformClick();
                     });
+                    // the main window closes only once no modal dialog is open any more
+                    SpinWait.SpinUntil(() => !language.Visible, 5000);
                 }
                 AppDomain.CurrentDomain.SetData("result", result);
                 on(main, main.Close);
@@ -203,6 +230,7 @@ namespace CalveZa.Tests
         {
             Directory.CreateDirectory(Path.GetDirectoryName(iniFile));
             File.WriteAllText(iniFile, "[location]\ntop=20\nleft=30\nwidth=700\nheight=450\nmaximized=0\n"
+                + "[devices]\ntop=0\nleft=0\nwidth=400\nheight=300\nstate=0\nvisible=1\nundock=0\n"
                 + "[channels]\ntop=10\nleft=20\nwidth=300\nheight=200\nstate=0\nvisible=1\nundock=0\n"
                 + "[communication]\nscan_from=0\nscan_to=300\n");
 

@@ -75,24 +75,8 @@ namespace Calderix.Communication.Commands
         }
 
         /// <summary>
-        /// Eight flags as the bits of one byte, flag 0 in bit 0. Flags past the eighth are left out.
+        /// The eight bits of one byte as flags, bit 0 first: 0x05 gives flags 0 and 2.
         /// </summary>
-        public static byte Bits(bool[] flags)
-        {
-            int bits = 0;
-            if (flags != null)
-            {
-                for (int i = 0; i < flags.Length && i < 8; i++)
-                {
-                    if (flags[i])
-                    {
-                        bits |= 1 << i;
-                    }
-                }
-            }
-            return (byte)bits;
-        }
-
         public static bool[] GetBits(byte bits)
         {
             bool[] flags = new bool[8];

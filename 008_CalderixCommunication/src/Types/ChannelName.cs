@@ -24,7 +24,8 @@ namespace Calderix.Communication.Types
         {
             get { return name; }
             // Longer names are cut to 16 characters and trailing whitespace is removed. An empty
-            // name becomes "Channel 3", or "Input 3" for an input.
+            // name becomes "Channel 3", or "Input 3" for an input; a name read from a device
+            // (ChannelType.None) stays empty until Load gives it the default of its channel.
             set
             {
                 lock (lockObject)
@@ -35,9 +36,9 @@ namespace Calderix.Communication.Types
                         newName = newName.Substring(0, MaxLength);
                     }
                     newName = newName.TrimEnd(new char[0]);
-                    if (newName == "")
+                    if (newName == "" && this.ChannelType != ChannelType.None)
                     {
-                        newName = (this.ChannelType == ChannelType.Input ? "Input " : "Channel ") + this.Channel.ToString();
+                        newName = defaultName();
                     }
                     name = newName;
                     this.Changed = true;
@@ -55,8 +56,14 @@ namespace Calderix.Communication.Types
             }
         }
 
+        private string defaultName()
+        {
+            return (this.ChannelType == ChannelType.Input ? "Input " : "Channel ") + this.Channel.ToString();
+        }
+
         /// <summary>
-        /// Copies the name as it is, without the setter's rules, and leaves Changed as it was.
+        /// Copies the name as it is, without the setter's rules, and leaves Changed as it was; an
+        /// empty name from the device becomes this channel's default ("Input 1").
         /// </summary>
         public override void Load(DataType data, DataTypeNewDataEventTrigger trigger)
         {
@@ -65,7 +72,7 @@ namespace Calderix.Communication.Types
 
             lock (lockObject)
             {
-                this.name = channelName.Name;
+                this.name = channelName.Name == "" ? defaultName() : channelName.Name;
             }
             this.emitNewData();
         }

@@ -116,16 +116,6 @@ namespace Calderix.Communication.Types
             get { return ignoreReadBackStatus; }
         }
 
-        public Type SetCommand
-        {
-            get { return setCommand; }
-        }
-
-        public Type GetCommand
-        {
-            get { return getCommand; }
-        }
-
         /// <summary>
         /// The command that sends this value: the Get command while Readback is set, otherwise the
         /// Set command. Null when the type has no such command.

@@ -274,7 +274,7 @@ namespace Calderix.GUI
                                         nOutput = new FunctionTreeNode(this.dict.Get(236), 0);
                                         n.Nodes.Add(nOutput);
                                     }
-                                    n2 = new FunctionTreeNode(this.dict.Get(307), o.Channel);
+                                    n2 = new FunctionTreeNode(this.dict.Get(308), o.Channel);
                                     n2.Tag = o;
                                     nOutput.Nodes.Add(n2);
                                 }
@@ -285,7 +285,7 @@ namespace Calderix.GUI
                                         nInput = new FunctionTreeNode(this.dict.Get(235), 0);
                                         n.Nodes.Add(nInput);
                                     }
-                                    n2 = new FunctionTreeNode(this.dict.Get(308), o.Channel);
+                                    n2 = new FunctionTreeNode(this.dict.Get(307), o.Channel);
                                     n2.Tag = o;
                                     nInput.Nodes.Add(n2);
                                 }

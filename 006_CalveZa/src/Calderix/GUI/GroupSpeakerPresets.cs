@@ -128,7 +128,7 @@ namespace Calderix.GUI
                 foreach (DataType data in sp.Device.Data)
                 {
                     ChannelName cn = data as ChannelName;
-                    if (cn != null && cn.Channel == sp.Channel)
+                    if (cn != null && cn.Channel == sp.Channel && cn.ChannelType == ChannelType.Output)
                         speakerName = cn.Name;
                 }
                 columns[i] = new DataGridViewTextBoxColumn();

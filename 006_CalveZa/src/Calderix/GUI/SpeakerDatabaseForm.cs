@@ -321,9 +321,9 @@ namespace Calderix.GUI
     /// </summary>
     private void setStatus()
     {
-      if (speakerList.SelectedCells.Count > 0)
+      if (speakerList.SelectedRows.Count > 0)
       {
-        var s = speakerList.SelectedCells[0].Value as CalderixSpeakerData;
+        var s = speakerList.SelectedRows[0].Cells[0].Value as CalderixSpeakerData;
         if (s != null)
           toolStripStatusLabelSpeaker.Text = string.Format("{0} (Version {1})", s.Name, s.Version);
         else
@@ -342,8 +342,8 @@ namespace Calderix.GUI
     /// </summary>
     private void SpeakerDatabase_FormClosing(object sender, FormClosingEventArgs e)
     {
-      if (speakerList.SelectedCells.Count > 0)
-        speaker = speakerList.SelectedCells[0].Value as CalderixSpeakerData;
+      if (speakerList.SelectedRows.Count > 0)
+        speaker = speakerList.SelectedRows[0].Cells[0].Value as CalderixSpeakerData;
     }
 
     private CalderixSpeakerData speaker;
