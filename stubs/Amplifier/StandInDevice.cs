@@ -5,7 +5,8 @@
 //   the Get answers with what is stored, or with the value a fresh amplifier holds (0 dB, on, no
 //   names). The Read commands answer values computed from that state (levels, temperature, lock).
 // - LoadPreset/GetCurrentPreset, LoadAmplifierPreset (copies a stored amplifier preset to the
-//   channels), WriteSpeakerPreset (stores the 256 bytes and fills the preset list entry),
+//   channels), WriteSpeakerPreset (stores the 256 bytes and fills the preset list entry; a
+//   SetCurrentSpeakerPreset of a stored preset sets the channel's current speaker preset name),
 //   StartMeasure/GetAmpGain/GetAmpPower (computed from the channel's volume), SetEEProm,
 //   WriteEEProm, ReadEEProm (64 KB per chip, erased 0xFF).
 // - Any other command is taken as a firmware block (FwpakCommand: the command numbers come from
@@ -180,7 +181,8 @@ namespace CalveZa.Stubs
                     }
                     return info;
                 case CommandId.ReadControls:
-                    return bytes(activeOutputBits(), (1 << inputs) - 1, temperature() >> 8, temperature(), 230);
+                    // no amplifier output has failed (a clear bit is a fault, standby and mute are not)
+                    return bytes((1 << outputs) - 1, (1 << inputs) - 1, temperature() >> 8, temperature(), 230);
                 case CommandId.ReadOperatingTime:
                     TimeSpan running = DateTime.Now - started;
                     int hours = (int)running.TotalHours;
@@ -302,7 +304,43 @@ namespace CalveZa.Stubs
                 // the answer holds no password
                 data = text(bytes(data[0], data[1]), 16);
             }
+            int stored = getCommand == CommandId.GetCurrentSpeakerPreset && data.Length == 6 ? storedSpeakerPreset(data) : 0;
+            if (stored != 0)
+            {
+                // the channel runs the stored preset: its number, list entry and features
+                byte[] entry = get(CommandId.GetSpeakerPresetName, 1, stored);
+                data = new byte[6];
+                data[0] = (byte)stored;
+                Array.Copy(entry, 0, data, 1, 5);
+                byte[] current = new byte[23];
+                Array.Copy(data, current, 6);
+                current[6] = speakerPresets[stored][11];
+                Array.Copy(entry, 5, current, 7, 16);
+                values[(CommandId.GetCurrentSpeakerPresetName << 16) | (msb << 8) | lsb] = current;
+            }
             values[(getCommand << 16) | (msb << 8) | lsb] = data;
+        }
+
+        /// <summary>
+        /// The number of the stored speaker preset a SetCurrentSpeakerPreset loads: the one it names,
+        /// or with number 0 the one of its company, speaker id and version; 0 if none is stored.
+        /// </summary>
+        private int storedSpeakerPreset(byte[] preset)
+        {
+            foreach (int nr in speakerPresets.Keys)
+            {
+                byte[] entry = get(CommandId.GetSpeakerPresetName, 1, nr);
+                bool sameSpeaker = true;
+                for (int i = 0; i < 5; i++)
+                {
+                    sameSpeaker = sameSpeaker && entry[i] == preset[1 + i];
+                }
+                if (speakerPresets[nr].Length >= 38 && (nr == preset[0] || preset[0] == 0 && sameSpeaker))
+                {
+                    return nr;
+                }
+            }
+            return 0;
         }
 
         private byte[] get(int getCommand, int msb, int lsb)
@@ -335,19 +373,6 @@ namespace CalveZa.Stubs
         private bool channelOn(int channel)
         {
             return !standby() && (get(CommandId.GetVolume, channel, 1)[3] & 1) != 0;
-        }
-
-        private int activeOutputBits()
-        {
-            int bits = 0;
-            for (int channel = 1; channel <= outputs; channel++)
-            {
-                if (channelOn(channel))
-                {
-                    bits |= 1 << (channel - 1);
-                }
-            }
-            return bits;
         }
 
         /// <summary>
