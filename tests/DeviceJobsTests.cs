@@ -144,7 +144,7 @@ namespace CalveZa.Tests
                     idleSince = DateTime.MaxValue;
                 else if (idleSince == DateTime.MaxValue)
                     idleSince = DateTime.Now;
-                else if (DateTime.Now - idleSince > TimeSpan.FromMilliseconds(500))
+                else if (DateTime.Now - idleSince > TimeSpan.FromMilliseconds(2000))
                     form.DialogResult = DialogResult.Cancel;
             });
 

@@ -43,7 +43,7 @@ namespace Calderix.AmplifierSetup
         /// <param name="grid">the grid to initialize</param>
         private void initGrid(DataGridView grid)
         {
-            grid.AutoSize = true;
+            grid.AutoSize = false; // the Fill dock sizes it; auto-sized, Mono repaints it without end
             grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             grid.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
             grid.CellBorderStyle = DataGridViewCellBorderStyle.Single;

@@ -494,7 +494,7 @@ namespace Calderix.Communication
 		//**************************************************************************
 		void initGrid()
 		{
-			grid.AutoSize = true;
+			grid.AutoSize = false; // the Fill dock sizes it; auto-sized, Mono repaints it without end
 			// In Fill mode, widths follow FillWeight. The weights sum to 830, so Node and
 			// Description each take 240/830, about 29% of the width, but never less than their
 			// MinimumWidth.

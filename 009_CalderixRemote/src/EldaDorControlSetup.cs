@@ -1077,7 +1077,7 @@ namespace Calderix.Remote
 
         private void initGrid()
         {
-            grid.AutoSize = true;
+            grid.AutoSize = false; // the Fill dock sizes it; auto-sized, Mono repaints it without end
             grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             grid.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
             grid.CellBorderStyle = DataGridViewCellBorderStyle.Single;
@@ -1119,7 +1119,7 @@ namespace Calderix.Remote
 
         private void initCmdGrid()
         {
-            cmdGrid.AutoSize = true;
+            cmdGrid.AutoSize = false; // the Fill dock sizes it; auto-sized, Mono repaints it without end
             cmdGrid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             cmdGrid.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
             cmdGrid.CellBorderStyle = DataGridViewCellBorderStyle.Single;

@@ -401,7 +401,7 @@ namespace CalveZa
 
 		private void initGrid()
 		{
-			this.grid.AutoSize = true;
+			this.grid.AutoSize = false; // the Fill dock sizes it; auto-sized, Mono repaints it without end
 			this.grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
 			this.grid.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
 			this.grid.CellBorderStyle = DataGridViewCellBorderStyle.Single;

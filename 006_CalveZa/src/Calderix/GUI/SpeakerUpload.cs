@@ -104,7 +104,7 @@ namespace Calderix.GUI
 
         void initGrid()
         {
-            grid.AutoSize = true;
+            grid.AutoSize = false; // the Fill dock sizes it; auto-sized, Mono repaints it without end
             grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             grid.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
             grid.CellBorderStyle = DataGridViewCellBorderStyle.Single;

@@ -243,7 +243,7 @@ namespace Calderix.FwUpdate
 
 		private void initGrid(DataGridView grid)
 		{
-			grid.AutoSize = true;
+			grid.AutoSize = false; // the Fill dock sizes it; auto-sized, Mono repaints it without end
 			grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
 			grid.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
 			grid.CellBorderStyle = DataGridViewCellBorderStyle.Single;
