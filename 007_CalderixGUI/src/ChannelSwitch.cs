@@ -27,9 +27,7 @@ namespace Calderix.GUI
             this.imgHighlight = imgHighlight;
             this.channel = channel;
             this.useChannelName = useChannelName;
-            Image size = imgOff ?? imgOn;
-            width = size != null ? size.Width : 40;
-            height = size != null ? size.Height : 18;
+            SizeFrom(imgOff ?? imgOn, 40, 18);
         }
 
         public int Channel

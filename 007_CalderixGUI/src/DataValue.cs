@@ -109,6 +109,19 @@ namespace Calderix.GUI
         }
 
         /// <summary>
+        /// The string Name a data type carries ("" when unset), or null when it has none.
+        /// </summary>
+        public static string Name(DataType d)
+        {
+            PropertyInfo p = d.GetType().GetProperty("Name", BindingFlags.Public | BindingFlags.Instance);
+            if (p != null && p.PropertyType == typeof(string))
+            {
+                return (string)p.GetValue(d, null) ?? "";
+            }
+            return null;
+        }
+
+        /// <summary>
         /// Writes a number or bool into the member and marks the data for sending.
         /// </summary>
         public static bool Set(DataType d, string name, object value)

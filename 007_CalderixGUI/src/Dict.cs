@@ -29,27 +29,13 @@ namespace Calderix.GUI
 
         private const string DefaultLanguage = "ENU";
         private Dictionary<string, string> texts = new Dictionary<string, string>();
-        private string language;
 
         public Dict(string currentLanguage)
         {
-            language = DefaultLanguage;
-            if (!String.IsNullOrEmpty(currentLanguage) && load(currentLanguage.Trim()))
-            {
-                language = currentLanguage.Trim();
-            }
-            else
+            if (String.IsNullOrEmpty(currentLanguage) || !load(currentLanguage.Trim()))
             {
                 load(DefaultLanguage);
             }
-        }
-
-        /// <summary>
-        /// The language whose texts were loaded.
-        /// </summary>
-        public string Language
-        {
-            get { return language; }
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace Calderix.Communication.Types
         /// </summary>
         public Image Image(string img)
         {
-            if (String.IsNullOrEmpty(img) || img.Trim().Length == 0)
+            if (String.IsNullOrWhiteSpace(img))
             {
                 return null;
             }

@@ -51,7 +51,7 @@ namespace Calderix.GUI
                 case GuiAdjustScale.Scaled:
                     return Math.Sqrt((v - lo) / (hi - lo));
             }
-            return (v - lo) / (hi - lo);
+            return base.ToPosition(v);
         }
 
         protected override double FromPosition(double t)
@@ -70,7 +70,7 @@ namespace Calderix.GUI
                 case GuiAdjustScale.Scaled:
                     return lo + t * t * (hi - lo);
             }
-            return lo + t * (hi - lo);
+            return base.FromPosition(t);
         }
 
         internal override void MouseDown(Point p, MouseButtons button, Keys modifiers)

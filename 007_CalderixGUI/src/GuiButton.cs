@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Reflection;
 using System.Windows.Forms;
 using Calderix.Communication.Types;
 
@@ -25,9 +24,7 @@ namespace Calderix.GUI
         {
             this.imgUp = imgUp;
             this.imgDown = imgDown;
-            Image size = imgUp ?? imgDown;
-            width = size != null ? size.Width : 80;
-            height = size != null ? size.Height : 20;
+            SizeFrom(imgUp ?? imgDown, 80, 20);
         }
 
         public int Repeat
@@ -101,10 +98,10 @@ namespace Calderix.GUI
                 }
                 foreach (DataType d in ConnectedDataList)
                 {
-                    PropertyInfo p = d.GetType().GetProperty("Name", BindingFlags.Public | BindingFlags.Instance);
-                    if (p != null && p.PropertyType == typeof(string))
+                    string name = DataValue.Name(d);
+                    if (name != null)
                     {
-                        return (string)p.GetValue(d, null);
+                        return name;
                     }
                 }
                 return "";

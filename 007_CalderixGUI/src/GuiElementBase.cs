@@ -43,6 +43,15 @@ namespace Calderix.GUI
         /// </summary>
         internal readonly List<GuiWidget> ViewWidgets = new List<GuiWidget>();
 
+        /// <summary>
+        /// Takes the size of the element's image, or w x h when it has none.
+        /// </summary>
+        protected void SizeFrom(Image img, int w, int h)
+        {
+            width = img != null ? img.Width : w;
+            height = img != null ? img.Height : h;
+        }
+
         public virtual int X
         {
             get { return x; }

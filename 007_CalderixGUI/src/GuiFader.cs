@@ -86,7 +86,7 @@ namespace Calderix.GUI
             v = Clamp(v);
             if (!logScale)
             {
-                return (v - lo) / (hi - lo);
+                return base.ToPosition(v);
             }
             if (lo > 0)
             {
@@ -102,7 +102,7 @@ namespace Calderix.GUI
             t = Math.Max(0, Math.Min(1, t));
             if (!logScale)
             {
-                return lo + t * (hi - lo);
+                return base.FromPosition(t);
             }
             if (lo > 0)
             {

@@ -18,11 +18,9 @@ namespace Calderix.GUI
         internal const double MaxFreq = 20000;
         private const double Range = 18;
         internal static readonly Color[] CurveColors = { Color.FromArgb(90, 200, 255), Color.FromArgb(255, 170, 60), Color.FromArgb(120, 230, 120), Color.FromArgb(240, 100, 200), Color.FromArgb(255, 240, 90), Color.FromArgb(170, 140, 255), Color.FromArgb(255, 110, 100), Color.FromArgb(200, 200, 200) };
-        private int outputs;
 
         public GuiGraph(int outputs)
         {
-            this.outputs = outputs;
             width = 200;
             height = 100;
         }
@@ -85,13 +83,13 @@ namespace Calderix.GUI
         }
 
         /// <summary>
-        /// The data shown, one list per device channel.
+        /// The data of a graph, one list per device channel (one curve each).
         /// </summary>
-        internal List<List<DataType>> Curves()
+        internal static List<List<DataType>> Curves(List<DataType> data)
         {
             Dictionary<string, List<DataType>> byChannel = new Dictionary<string, List<DataType>>();
             List<List<DataType>> curves = new List<List<DataType>>();
-            foreach (DataType d in Targets())
+            foreach (DataType d in data)
             {
                 string key = d.DeviceAddr + "/" + d.ChannelType + "/" + d.Channel;
                 List<DataType> l;
@@ -134,7 +132,7 @@ namespace Calderix.GUI
             SmoothingMode old = g.SmoothingMode;
             g.SmoothingMode = SmoothingMode.AntiAlias;
             int n = 0;
-            foreach (List<DataType> curve in Curves())
+            foreach (List<DataType> curve in Curves(Targets()))
             {
                 PointF[] points = new PointF[Math.Max(2, w / 2)];
                 for (int i = 0; i < points.Length; i++)

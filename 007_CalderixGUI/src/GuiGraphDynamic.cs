@@ -15,11 +15,9 @@ namespace Calderix.GUI
     {
         private const double Low = -30;
         private const double High = 30;
-        private int outputs;
 
         public GuiGraphDynamic(int outputs)
         {
-            this.outputs = outputs;
             width = 100;
             height = 100;
         }
@@ -84,25 +82,10 @@ namespace Calderix.GUI
                 }
             }
 
-            Dictionary<string, List<DataType>> byChannel = new Dictionary<string, List<DataType>>();
-            List<List<DataType>> curves = new List<List<DataType>>();
-            foreach (DataType d in Targets())
-            {
-                string key = d.DeviceAddr + "/" + d.ChannelType + "/" + d.Channel;
-                List<DataType> l;
-                if (!byChannel.TryGetValue(key, out l))
-                {
-                    l = new List<DataType>();
-                    byChannel.Add(key, l);
-                    curves.Add(l);
-                }
-                l.Add(d);
-            }
-
             SmoothingMode old = g.SmoothingMode;
             g.SmoothingMode = SmoothingMode.AntiAlias;
             int n = 0;
-            foreach (List<DataType> curve in curves)
+            foreach (List<DataType> curve in GuiGraph.Curves(Targets()))
             {
                 PointF[] points = new PointF[61];
                 for (int i = 0; i < points.Length; i++)

@@ -14,14 +14,12 @@ namespace Calderix.GUI
     public class GuiGroupToggleButton : GuiToggleButton
     {
         private bool momentary;
-        private Dict dict;
         private Dictionary<int, int> presetList;
 
         public GuiGroupToggleButton(Image imgOff, Image imgOn, bool momentary, Dict dict)
             : base(imgOff, imgOn)
         {
             this.momentary = momentary;
-            this.dict = dict;
         }
 
         public bool IsPresetButton
@@ -103,11 +101,7 @@ namespace Calderix.GUI
 
         protected override void Click()
         {
-            if (IsPresetButton)
-            {
-                SetPressed(true);
-            }
-            else if (momentary)
+            if (IsPresetButton || momentary)
             {
                 SetPressed(true);
             }

@@ -12,8 +12,7 @@ namespace Calderix.GUI
         public GuiImage(Image img)
         {
             this.img = img;
-            width = img != null ? img.Width : 0;
-            height = img != null ? img.Height : 0;
+            SizeFrom(img, 0, 0);
         }
 
         internal override bool TakesMouse

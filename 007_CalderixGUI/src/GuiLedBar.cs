@@ -30,8 +30,7 @@ namespace Calderix.GUI
             {
                 size = images[0].Image;
             }
-            width = size != null ? size.Width : 12;
-            height = size != null ? size.Height : 60;
+            SizeFrom(size, 12, 60);
         }
 
         public void ConnectData(Signals signals)

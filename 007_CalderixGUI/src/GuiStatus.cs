@@ -19,9 +19,7 @@ namespace Calderix.GUI
             this.imgOff = imgOff;
             this.imgOn = imgOn;
             this.functionId = functionId;
-            Image size = imgOff ?? imgOn;
-            width = size != null ? size.Width : 14;
-            height = size != null ? size.Height : 14;
+            SizeFrom(imgOff ?? imgOn, 14, 14);
         }
 
         protected override bool Accepts(DataType data)

@@ -34,8 +34,7 @@ namespace Calderix.GUI
                     break;
                 }
             }
-            width = size != null ? size.Width : 20;
-            height = size != null ? size.Height : 20;
+            SizeFrom(size, 20, 20);
         }
 
         public FunctionStatusType FunctionType

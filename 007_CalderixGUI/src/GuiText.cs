@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Globalization;
-using System.Reflection;
 using Calderix.Communication.Types;
 
 namespace Calderix.GUI
@@ -45,22 +44,12 @@ namespace Calderix.GUI
 
         protected override bool Accepts(DataType data)
         {
-            return data is Controls || data is OperatingTime || nameOf(data) != null;
+            return data is Controls || data is OperatingTime || DataValue.Name(data) != null;
         }
 
         internal override bool TakesMouse
         {
             get { return false; }
-        }
-
-        private static string nameOf(DataType d)
-        {
-            PropertyInfo p = d.GetType().GetProperty("Name", BindingFlags.Public | BindingFlags.Instance);
-            if (p != null && p.PropertyType == typeof(string))
-            {
-                return (string)p.GetValue(d, null) ?? "";
-            }
-            return null;
         }
 
         /// <summary>
@@ -82,7 +71,7 @@ namespace Calderix.GUI
                     {
                         return join(t.GetOperatingTimeString());
                     }
-                    string name = nameOf(d);
+                    string name = DataValue.Name(d);
                     if (name != null)
                     {
                         return name;

@@ -37,9 +37,7 @@ namespace Calderix.GUI
         {
             this.imgOff = imgOff;
             this.imgOn = imgOn;
-            Image size = imgOff ?? imgOn;
-            width = size != null ? size.Width : 60;
-            height = size != null ? size.Height : 20;
+            SizeFrom(imgOff ?? imgOn, 60, 20);
         }
 
         /// <summary>

@@ -48,7 +48,6 @@ namespace Calderix.GUI
         public event EventHandler Close;
         public event DataCopyHandler CopyPaste;
         public event EventHandler ResetWindowPositions;
-        public event GuiWidgetMovedHandler Moved;
 
         protected GuiWidget()
         {
@@ -169,11 +168,6 @@ namespace Calderix.GUI
         public void SetDict(Dict dict)
         {
             this.dict = dict;
-        }
-
-        internal Dict Dictionary
-        {
-            get { return dict; }
         }
 
         public void Add(GuiElementBase g)
@@ -592,19 +586,6 @@ namespace Calderix.GUI
         {
             X = x;
             Y = y;
-        }
-
-        internal void RaiseMoved(int oldX, int oldY)
-        {
-            OnMoved(new GuiWidgetMovedEventArgs(oldX, oldY));
-        }
-
-        protected virtual void OnMoved(GuiWidgetMovedEventArgs e)
-        {
-            if (Moved != null)
-            {
-                Moved(this, e);
-            }
         }
 
         /// <summary>

@@ -15,7 +15,6 @@ namespace Calderix.GUI
     {
         private Image imgOff;
         private Image imgOn;
-        private int outputs;
         private bool pressed;
         private byte linkFlags;
 
@@ -25,10 +24,7 @@ namespace Calderix.GUI
         {
             this.imgOff = imgOff;
             this.imgOn = imgOn;
-            this.outputs = outputs;
-            Image size = imgOff ?? imgOn;
-            width = size != null ? size.Width : 30;
-            height = size != null ? size.Height : 16;
+            SizeFrom(imgOff ?? imgOn, 30, 16);
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using Calderix.AmplifierSetup;
+using Calderix.Communication.Commands;
 using Calderix.Communication.Types;
 
 namespace Calderix.Communication
@@ -14,7 +15,7 @@ namespace Calderix.Communication
         {
             if (pkg.Data.Length >= 3)
             {
-                short word = (short)((pkg.Data[0] << 8) | pkg.Data[1]);
+                short word = Payload.GetWord(pkg.Data, 0);
                 dataType = new AmpGain(pkg.DeviceAddr, pkg.ADR_MSB, word / 10.0, pkg.Data[2] != 0);
                 dataValid = true;
             }

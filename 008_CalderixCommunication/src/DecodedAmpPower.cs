@@ -1,4 +1,5 @@
 using Calderix.AmplifierSetup;
+using Calderix.Communication.Commands;
 using Calderix.Communication.Types;
 
 namespace Calderix.Communication
@@ -13,7 +14,7 @@ namespace Calderix.Communication
         {
             if (pkg.Data.Length >= 3)
             {
-                int power = (pkg.Data[0] << 8) | pkg.Data[1];
+                int power = Payload.GetUWord(pkg.Data, 0);
                 dataType = new AmpPower(pkg.DeviceAddr, pkg.ADR_MSB, power, pkg.Data[2] != 0);
                 dataValid = true;
             }

@@ -35,11 +35,6 @@ namespace Calderix.Communication
             get { return dataValid; }
         }
 
-        public ReceivedDataPackage ReceivedDataPackage
-        {
-            get { return receivedDataPackage; }
-        }
-
         public override string ToString()
         {
             if (dataValid)

@@ -1,5 +1,6 @@
 using System.Text;
 
+using Calderix.Communication.Commands;
 using Calderix.Communication.Types;
 
 namespace Calderix.Communication
@@ -27,7 +28,7 @@ namespace Calderix.Communication
             byte[] data = pkg.Data;
             if (data.Length >= MinLength)
             {
-                deviceClassWithHw = (ushort)(data[0] * 256 + data[1]);
+                deviceClassWithHw = Payload.GetUWord(data, 0);
                 versionH = data[2];
                 versionL = data[3];
                 versionM = data[4];

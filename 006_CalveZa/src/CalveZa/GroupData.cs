@@ -2,23 +2,19 @@ namespace CalveZa
 {
     /// <summary>
     /// Name and position of one group of the group view as read from a project file. The size is
-    /// kept as given; the group widgets size themselves when they are rebuilt.
+    /// not kept; the group widgets size themselves when they are rebuilt.
     /// </summary>
     public class GroupData
     {
         private string name;
         private int x;
         private int y;
-        private int width;
-        private int height;
 
         public GroupData(string name, int x, int y, int width, int height)
         {
             this.name = name;
             this.x = x;
             this.y = y;
-            this.width = width;
-            this.height = height;
         }
 
         public string Name

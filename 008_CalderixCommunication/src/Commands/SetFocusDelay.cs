@@ -1,5 +1,3 @@
-using System;
-
 using Calderix.Communication.Types;
 
 namespace Calderix.Communication.Commands
@@ -24,7 +22,7 @@ namespace Calderix.Communication.Commands
             Priority = CalteZaPriority.High;
             addr_msb = (byte)channel;
             addr_lsb = (byte)index;
-            int word = (int)Math.Round(delay * 100);
+            int word = Payload.Hundredth(delay);
             if (word < 0)
             {
                 word = 0;
@@ -33,7 +31,8 @@ namespace Calderix.Communication.Commands
             {
                 word = ushort.MaxValue;
             }
-            data = new byte[] { (byte)(word >> 8), (byte)word };
+            data = new byte[2];
+            Payload.PutWord(data, 0, word);
         }
 
         /// <summary>

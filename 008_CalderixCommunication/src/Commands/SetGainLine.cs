@@ -1,5 +1,3 @@
-using System;
-
 using Calderix.Communication.Types;
 
 namespace Calderix.Communication.Commands
@@ -24,8 +22,8 @@ namespace Calderix.Communication.Commands
             Priority = CalteZaPriority.High;
             addr_msb = (byte)channel;
             addr_lsb = (byte)index;
-            short word = (short)Math.Round(gain * 10);
-            data = new byte[] { (byte)(word >> 8), (byte)word };
+            data = new byte[2];
+            Payload.PutWord(data, 0, Payload.Tenth(gain));
         }
 
         /// <summary>

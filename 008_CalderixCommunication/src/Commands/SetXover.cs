@@ -25,7 +25,10 @@ namespace Calderix.Communication.Commands
             Priority = CalteZaPriority.High;
             addr_msb = (byte)channel;
             addr_lsb = (byte)index;
-            data = new byte[] { (byte)(frequency >> 8), (byte)frequency, (byte)lhtype, (byte)flags };
+            data = new byte[4];
+            Payload.PutWord(data, 0, frequency);
+            data[2] = (byte)lhtype;
+            data[3] = (byte)flags;
         }
 
         /// <summary>

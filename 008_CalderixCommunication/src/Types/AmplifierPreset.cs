@@ -39,12 +39,7 @@ namespace Calderix.Communication.Types
             {
                 lock (lockObject)
                 {
-                    string newName = value == null ? "" : value;
-                    if (newName.Length > MaxLength)
-                    {
-                        newName = newName.Substring(0, MaxLength);
-                    }
-                    name = newName.TrimEnd(new char[0]);
+                    name = CutName(value, MaxLength);
                     this.Changed = true;
                 }
                 this.emitNewData();

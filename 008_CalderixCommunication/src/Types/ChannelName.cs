@@ -30,12 +30,7 @@ namespace Calderix.Communication.Types
             {
                 lock (lockObject)
                 {
-                    string newName = value == null ? "" : value;
-                    if (newName.Length > MaxLength)
-                    {
-                        newName = newName.Substring(0, MaxLength);
-                    }
-                    newName = newName.TrimEnd(new char[0]);
+                    string newName = CutName(value, MaxLength);
                     if (newName == "" && this.ChannelType != ChannelType.None)
                     {
                         newName = defaultName();

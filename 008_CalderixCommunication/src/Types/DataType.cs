@@ -211,9 +211,18 @@ namespace Calderix.Communication.Types
             editOnlyIfChannelActive = multichannel;
         }
 
-        public bool EditOnlyIfChannelActive
+        /// <summary>
+        /// A name as a device stores it: null gives "", longer names are cut to maxLength and
+        /// trailing whitespace is removed.
+        /// </summary>
+        protected static string CutName(string value, int maxLength)
         {
-            get { return editOnlyIfChannelActive; }
+            string name = value == null ? "" : value;
+            if (name.Length > maxLength)
+            {
+                name = name.Substring(0, maxLength);
+            }
+            return name.TrimEnd(new char[0]);
         }
 
         public virtual event EventHandler NewData;

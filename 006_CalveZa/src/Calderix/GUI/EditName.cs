@@ -10,12 +10,10 @@ namespace Calderix.GUI
     public partial class EditName : Form
     {
         private string name;
-        private Dict dict;
 
         public EditName(string name, Dict dict)
         {
             this.name = name;
-            this.dict = dict;
 
             InitializeComponent();
 

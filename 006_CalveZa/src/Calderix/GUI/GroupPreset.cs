@@ -26,7 +26,6 @@ namespace Calderix.GUI
 
         private List<CalderixDevice> devices;
         private GroupPresetFunction function;
-        private Dict dict;
         private PresetGroupGrid grid;
         private List<PresetName> cleanUpList = new List<PresetName>();
         private bool updateGrid = false;
@@ -36,7 +35,6 @@ namespace Calderix.GUI
         {
             this.devices = devices;
             this.function = function;
-            this.dict = dict;
 
             InitializeComponent();
 
@@ -100,14 +98,13 @@ namespace Calderix.GUI
                     PresetName presetName = data as PresetName;
                     if (presetName != null && presetName.Nr >= 1 && presetName.Nr <= presetCount)
                     {
-                        grid[col, presetName.Nr - 1].Tag = presetName;
+                        grid[col, presetName.Nr - 1].Value = presetName;
                         presetName.NewData += new EventHandler(presetName_NewData);
                         cleanUpList.Add(presetName);
                     }
                 }
                 col++;
             }
-            updateCells();
 
             grid.SelectionChanged += new EventHandler(grid_SelectionChanged);
 
@@ -136,25 +133,6 @@ namespace Calderix.GUI
             grid.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
         }
 
-        /// <summary>
-        /// Shows each preset's name; a name still waiting for readback is gray.
-        /// </summary>
-        private void updateCells()
-        {
-            foreach (DataGridViewRow row in grid.Rows)
-            {
-                foreach (DataGridViewCell cell in row.Cells)
-                {
-                    PresetName presetName = cell.Tag as PresetName;
-                    if (presetName != null)
-                    {
-                        cell.Value = presetName.Name;
-                        cell.Style.ForeColor = presetName.Readback ? SystemColors.GrayText : Color.Empty;
-                    }
-                }
-            }
-        }
-
         private void grid_SelectionChanged(object sender, EventArgs e)
         {
             number = 0;
@@ -164,7 +142,7 @@ namespace Calderix.GUI
                 number = row.Index + 1;
                 if (function == GroupPresetFunction.Save)
                 {
-                    PresetName presetName = row.Cells.Count > 0 ? row.Cells[0].Tag as PresetName : null;
+                    PresetName presetName = row.Cells.Count > 0 ? row.Cells[0].Value as PresetName : null;
                     if (presetName != null && !presetName.Readback)
                         textBoxName.Text = presetName.Name;
                 }
@@ -187,7 +165,8 @@ namespace Calderix.GUI
 
         private void presetName_NewData(object sender, EventArgs e)
         {
-            // May come from the communication thread; the timer updates the cells.
+            // May come from the communication thread; the timer repaints the grid, which shows
+            // the names (gray while waiting for readback).
             updateGrid = true;
         }
 
@@ -196,7 +175,7 @@ namespace Calderix.GUI
             if (updateGrid && grid != null)
             {
                 updateGrid = false;
-                updateCells();
+                grid.Refresh();
             }
         }
 
