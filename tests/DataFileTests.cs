@@ -78,6 +78,7 @@ namespace CalveZa.Tests
             Assert.True(line.IsLineFocusDevice);
             Assert.Equal(16, line.Data.OfType<FocusDelay>().Count());
             Assert.Equal(16, line.Data.OfType<LineFocusParameters>().Count());
+            Assert.Single(line.Data.OfType<StackMate>());
 
             CalderixDevice remote = device(com, 3, 0x0A00);
             Assert.True(remote.RemoteConfig);

@@ -254,18 +254,41 @@ namespace CalveZa.Tests
             typeFileName("loadProjectDialog", file);
             inDialog<LoadProjectDialog>(dialog =>
             {
+                // Change Calderix-Net ID of device 4 (an .fproj has no groups) to 5, in its own
+                // modal dialog
+                System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 50 };
+                answer.Tick += (s, e) =>
+                {
+                    ChangeDeviceAddr change = Application.OpenForms.OfType<ChangeDeviceAddr>().FirstOrDefault(f => f.Visible);
+                    if (change == null)
+                        return;
+                    answer.Stop();
+                    ((ComboBox)change.Controls.Find("comboBoxId", true).Single()).SelectedItem = 5;
+                    ((Button)change.Controls.Find("buttonOk", true).Single()).PerformClick();
+                };
+                answer.Start();
+                ((DataGridView)typeof(LoadProjectDialog).GetField("grid", All).GetValue(dialog)).Rows[0].Selected = true;
+                try
+                {
+                    typeof(LoadProjectDialog).GetMethod("menuItemCalteZaId_Click", All).Invoke(dialog, new object[] { null, EventArgs.Empty });
+                }
+                catch (TargetInvocationException failure)
+                {
+                    unexpected.Add(failure.InnerException.Message);
+                }
+                answer.Dispose();
                 ((CheckBox)dialog.Controls.Find("checkBoxLoadData", true).Single()).Checked = true;
                 ((Button)dialog.Controls.Find("buttonOk", true).Single()).PerformClick();
             });
             call("menu_LoadProject", null, EventArgs.Empty);
             call("loadProject");
 
-            Assert.Equal(new[] { 4, 7 }, devices.Keys.OrderBy(k => k));
-            Assert.Equal(0x0300, devices[4].Status.DeviceClass);
+            Assert.Equal(new[] { 5, 7 }, devices.Keys.OrderBy(k => k));
+            Assert.Equal(0x0300, devices[5].Status.DeviceClass);
             Assert.Equal(0x0500, devices[7].Status.DeviceClass);
             Assert.Equal("XT-33 active", devices[7].Alias.Name);
-            Assert.Equal(-2.5, data<Volume>(4, 2).Gain, 1);
-            Assert.Equal("Front R", data<ChannelName>(4, 2).Name);
+            Assert.Equal(-2.5, data<Volume>(5, 2).Gain, 1);
+            Assert.Equal("Front R", data<ChannelName>(5, 2).Name);
             Assert.Equal(-7, data<Volume>(7, 1).Gain, 1);
             Assert.Empty(unexpected);
         }
@@ -296,6 +319,7 @@ namespace CalveZa.Tests
             Assert.Equal("Fill L", data<ChannelName>(1, 1).Name);
             Volume volume = data<Volume>(1, 1);
             Assert.Equal(-6.5, volume.Gain, 1);
+            Assert.False(volume.On);
             Assert.True(volume.Inv);
             Assert.True(volume.Changed);
             Filter filter = devices[1].Data.OfType<Filter>().Single(f => f.Channel == 1 && f.FunctionIndex == 2 && f.ChannelType == ChannelType.Output);

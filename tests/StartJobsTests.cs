@@ -159,11 +159,12 @@ namespace CalveZa.Tests
                 string user = (string)AppDomain.CurrentDomain.GetData("user");
                 if (user == "firmware")
                 {
-                    // "This will copy ..." OK, then "... added to database" OK
+                    // "This will copy ..." OK, then "... added to database" OK; the result names
+                    // the boxes that came
                     Form first = wait(f => f.GetType().Name.Contains("MessageBox"));
-                    on(first, () => first.DialogResult = DialogResult.OK);
+                    on(first, () => { result = first.Text; AppDomain.CurrentDomain.SetData("result", result); first.DialogResult = DialogResult.OK; });
                     Form second = wait(f => f != first && f.GetType().Name.Contains("MessageBox"));
-                    on(second, () => second.DialogResult = DialogResult.OK);
+                    on(second, () => { AppDomain.CurrentDomain.SetData("result", result + "," + second.Text); second.DialogResult = DialogResult.OK; });
                     return;
                 }
                 Form main = wait(f => f.GetType().Name == "MainWindow");
@@ -245,7 +246,8 @@ namespace CalveZa.Tests
 
         /// <summary>
         /// `mono CalveZa.exe x.fwpak`: after the user's OK the package is in the firmware store
-        /// and the program ends; a package whose checksum is wrong is left out.
+        /// and the program ends; a package whose checksum is wrong is left out, and no success
+        /// box shows.
         /// </summary>
         [Fact]
         public void FirmwarePackageArgumentCopiesItIntoTheStore()
@@ -256,8 +258,8 @@ namespace CalveZa.Tests
             writeFwpak(good, 0);
             writeFwpak(bad, 1);
 
-            run("firmware", good);
-            run("firmware", bad);
+            Assert.Equal("Copy file to database,Success", run("firmware", good));
+            Assert.Equal("Copy file to database", run("firmware", bad));
 
             string store = Path.Combine(dir, "data", "Calderix Audio AG", "Firmware");
             Assert.Equal(new[] { "d2750.fwpak" }, Directory.GetFiles(store).Select(Path.GetFileName));

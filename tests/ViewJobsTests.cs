@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -11,6 +12,7 @@ using Calderix.Communication;
 using Calderix.Communication.Commands;
 using Calderix.Communication.Types;
 using Calderix.GUI;
+using CalveZa.ChannelList;
 using Xunit;
 
 namespace CalveZa.Tests
@@ -124,6 +126,63 @@ namespace CalveZa.Tests
             List<ChannelName> outputs = of<ChannelName>(ChannelType.Output);
             Assert.Equal(new[] { "Left", "Channel 2" }, outputs.Select(n => n.Name));
             Assert.All(outputs, n => Assert.True(n.Changed));
+        }
+
+        /// <summary>
+        /// Channels view > Generator with output 1 selected: as the dialog opens, its On drives
+        /// that channel's generator and no other.
+        /// </summary>
+        [Fact]
+        public void GeneratorDialogDrivesTheSelectedChannel()
+        {
+            ChannelView view = new ChannelView(parent, devices, dict);
+            view.AddDevice(amp);
+            DataGridView grid = field<DataGridView>(view, "grid");
+            grid.ClearSelection();
+            grid.Rows.Cast<DataGridViewRow>().Single(r => (int)r.Cells[2].Value == 1).Selected = true;
+
+            onDialog<GroupGenerator>(dialog =>
+            {
+                // the On toggle of the generator window (at 3, 3 in the panel)
+                click(field<GuiPanel>(dialog, "gui"), 3 + 130 + 10, 3 + 40 + 10);
+                dialog.Close();
+            });
+            invoke(view, "menuItemGenerator_Click", null, EventArgs.Empty);
+
+            List<Generator> generators = of<Generator>(ChannelType.Output);
+            Assert.True(generators[0].Changed);
+            Assert.False(generators[1].Changed);
+        }
+
+        /// <summary>
+        /// Channels view with active groups A (outputs 1 and 2 of id 1) and B (output 1 of id 2):
+        /// a click on a row of A selects A; a click on the row of B then selects B alone.
+        /// </summary>
+        [Fact]
+        public void ClickOnAGroupRowSelectsThatGroupAlone()
+        {
+            CalderixCom com = new CalderixCom("CalveZaTests", false);
+            Stream xml = typeof(MainWindow).Assembly.GetManifestResourceStream("CalveZa.devices.device0300.xml");
+            CalderixDevice second = new CalderixDevice(new XmlTextReader(xml), com, com.AddOfflineDevice(2, 0x0300), 0, 0, false, dict);
+            devices.TryAdd(2, second);
+            ChannelView view = new ChannelView(parent, devices, dict);
+            view.AddDevice(amp);
+            view.AddDevice(second);
+            ChannelViewGroup a = new ChannelViewGroup("A", Color.Red);
+            ChannelViewGroup b = new ChannelViewGroup("B", Color.Blue);
+            view.SetChannelViewGroupConfig(new List<ChannelViewGroupConfig> { new ChannelViewGroupConfig(1, 1, a), new ChannelViewGroupConfig(1, 2, a), new ChannelViewGroupConfig(2, 1, b) });
+            parent.Show();
+            DataGridView grid = field<DataGridView>(view, "grid");
+            Func<ChannelViewGroup, string> clickRowOf = group =>
+            {
+                Rectangle cell = grid.GetCellDisplayRectangle(3, grid.Rows.Cast<DataGridViewRow>().First(r => r.Cells[10].Value == group).Index, true);
+                click(grid, cell.X + 5, cell.Y + cell.Height / 2);
+                Application.DoEvents();
+                return string.Join(",", grid.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Cells[10].Value).OrderBy(g => g.ToString()));
+            };
+
+            Assert.Equal("A,A", clickRowOf(a));
+            Assert.Equal("B", clickRowOf(b));
         }
 
         /// <summary>

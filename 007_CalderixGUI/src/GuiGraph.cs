@@ -131,6 +131,8 @@ namespace Calderix.GUI
 
             SmoothingMode old = g.SmoothingMode;
             g.SmoothingMode = SmoothingMode.AntiAlias;
+            // curves past the range end at the box (the panel restores the clip after Paint)
+            g.IntersectClip(new Rectangle(1, 1, w - 2, h - 2));
             int n = 0;
             foreach (List<DataType> curve in Curves(Targets()))
             {

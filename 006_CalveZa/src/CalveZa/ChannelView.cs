@@ -1286,7 +1286,12 @@ namespace CalveZa
 
         private void grid_SelectionChanged(object sender, EventArgs e)
         {
-            updateGroupSelections();
+            // Mono raises SelectionChanged for each row a click deselects; the groups follow the
+            // settled selection, as .NET raises it once.
+            if (grid.IsHandleCreated)
+                grid.BeginInvoke(new MethodInvoker(updateGroupSelections));
+            else
+                updateGroupSelections();
         }
 
         /// <summary>

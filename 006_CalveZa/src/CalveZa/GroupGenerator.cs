@@ -39,7 +39,6 @@ namespace CalveZa
             buttonClose.Text = dict.Get(150);
             Text = dict.Get(255);
             addXmlGroup(gui, "generatorGroupCS.xml", 3, 3);
-            grid.SelectionChanged += grid_SelectionChanged;
             foreach (GroupGeneratorChannel ch in groupGeneratorList)
             {
                 // Values must follow the order of the columns array in initColumns. Cell 0 holds
@@ -53,6 +52,10 @@ namespace CalveZa
                     ch.Generator.Flags = Generator.Flag.None;
                 }
             }
+            // Hooked once the rows hold their channels: Mono selects the first row while it is
+            // added, before its cells are filled, so the selection is connected here.
+            grid.SelectionChanged += grid_SelectionChanged;
+            grid_SelectionChanged(grid, EventArgs.Empty);
         }
         
         /// <summary>

@@ -286,7 +286,7 @@ namespace CalveZa
                         }
                         if (chan >= minChannel && chan <= maxChannel)
                         {
-                            Volume v = new Volume(0, getDspAddrMsb(chan), chan, gain, mute, inv, ChannelType.Output);
+                            Volume v = new Volume(0, getDspAddrMsb(chan), chan, gain, !mute, inv, ChannelType.Output);
                             data.Add(v);
                         }
                     }

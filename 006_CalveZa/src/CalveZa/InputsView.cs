@@ -713,7 +713,12 @@ namespace CalveZa
 
 		void grid_SelectionChanged(object sender, EventArgs e)
 		{
-			updateGroupSelections();
+			// Mono raises SelectionChanged for each row a click deselects; the groups follow the
+			// settled selection, as .NET raises it once.
+			if (grid.IsHandleCreated)
+				grid.BeginInvoke(new MethodInvoker(updateGroupSelections));
+			else
+				updateGroupSelections();
 		}
 		/// <summary>
 		/// Guards against re-entry. Setting row.Selected inside updateGroupSelections raises

@@ -303,7 +303,9 @@ namespace CalveZa
         private void replaceDeviceAddrGroupData(int oldDeviceAddr, int newDeviceAddr)
         {
             // Preset and mute groups are only searched inside custom groups, while volume groups
-            // are searched at the top level.
+            // are searched at the top level. A project without groups has no list.
+            if (this.project.GroupData == null)
+                return;
             foreach (GroupData data in this.project.GroupData)
             {
                 if (data is CustomGroupData)

@@ -80,7 +80,8 @@ namespace CalveZa
                 }
                 if (this.speakerView != null)
                 {
-                    if (this.speakerView.RefreshRequest)
+                    // A tile's own redraw request (refresh) is handled here too.
+                    if (this.speakerView.RefreshRequest || refresh)
                     {
                         this.speakerView.RefreshRequest = false;
                         this.speakerView.Refresh();

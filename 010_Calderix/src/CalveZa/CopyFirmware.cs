@@ -26,8 +26,8 @@ namespace CalveZa
 					{
 						// Overwrites a stored file with the same name.
 						File.Copy(filename, fwPath + Path.DirectorySeparatorChar + Path.GetFileName(filename), true);
+						MessageBox.Show(filename + " added to database", "Success", MessageBoxButtons.OK);
 					}
-					MessageBox.Show(filename + " added to database", "Success", MessageBoxButtons.OK);
 				}
 				catch (Exception e)
 				{

@@ -727,6 +727,9 @@ namespace Calderix.GUI
         public void Refresh()
         {
             speakerViewSplit.Refresh();
+            // Mono's Refresh does not reach the split's grandchildren, the two panels.
+            speakerPanel.Refresh();
+            controlPanel.Refresh();
         }
 
         /// <summary>
