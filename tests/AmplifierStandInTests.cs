@@ -13,6 +13,7 @@ using Calderix.Communication.Types;
 using Calderix.GUI;
 using CalveZa.Stubs;
 using Xunit;
+using static CalveZa.Tests.TestUi;
 
 namespace CalveZa.Tests
 {
@@ -46,41 +47,6 @@ namespace CalveZa.Tests
             com.Close();
             standIn.Dispose();
             File.Delete(config);
-        }
-
-        private static void waitFor(Func<bool> condition, int ms = 10000)
-        {
-            DateTime end = DateTime.Now.AddMilliseconds(ms);
-            while (!condition() && DateTime.Now < end)
-                Thread.Sleep(10);
-        }
-
-        /// <summary>
-        /// Runs the modal form on an STA thread; act is called on it every 50 ms until it closes.
-        /// </summary>
-        private static void showDialog(Form form, Action<Form> act)
-        {
-            Exception error = null;
-            Thread ui = new Thread(() =>
-            {
-                try
-                {
-                    System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-                    timer.Interval = 50;
-                    timer.Tick += (s, e) => act(form);
-                    timer.Start();
-                    form.ShowDialog();
-                    timer.Dispose();
-                }
-                catch (Exception ex)
-                {
-                    error = ex;
-                }
-            });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            Assert.True(ui.Join(30000), form.GetType().Name + " did not close");
-            Assert.Null(error);
         }
 
         private ComDeviceStatus scan(int deviceAddr)

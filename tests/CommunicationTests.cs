@@ -11,6 +11,7 @@ using Calderix.Communication;
 using Calderix.Communication.Commands;
 using Calderix.Communication.Types;
 using Xunit;
+using static CalveZa.Tests.TestUi;
 
 namespace CalveZa.Tests
 {
@@ -105,13 +106,6 @@ namespace CalveZa.Tests
             gateway.Dispose();
             foreach (string file in files)
                 File.Delete(file);
-        }
-
-        private static void waitFor(Func<bool> condition, int ms = 5000)
-        {
-            DateTime end = DateTime.Now.AddMilliseconds(ms);
-            while (!condition() && DateTime.Now < end)
-                Thread.Sleep(10);
         }
 
         [Fact]

@@ -12,6 +12,7 @@ using Calderix.Communication.Commands;
 using Calderix.Communication.Types;
 using Calderix.GUI;
 using Xunit;
+using static CalveZa.Tests.TestUi;
 
 namespace CalveZa.Tests
 {
@@ -75,13 +76,6 @@ namespace CalveZa.Tests
         {
             XmlTextReader xml = new XmlTextReader(new StringReader(xmlText));
             return new CalderixDevice(xml, com, status, 0, 0, startSending, dict);
-        }
-
-        private static void waitFor(Func<bool> condition)
-        {
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!condition() && DateTime.Now < end)
-                Thread.Sleep(10);
         }
 
         /// <summary>

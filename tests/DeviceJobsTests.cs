@@ -13,6 +13,7 @@ using Calderix.Communication.Types;
 using Calderix.GUI;
 using CalveZa.Stubs;
 using Xunit;
+using static CalveZa.Tests.TestUi;
 
 namespace CalveZa.Tests
 {
@@ -56,13 +57,6 @@ namespace CalveZa.Tests
             com.Open();
         }
 
-        private static void waitFor(Func<bool> condition, int ms = 10000)
-        {
-            DateTime end = DateTime.Now.AddMilliseconds(ms);
-            while (!condition() && DateTime.Now < end)
-                Thread.Sleep(10);
-        }
-
         /// <summary>
         /// Runs show (which shows a modal form) on an STA thread; act is called every 50 ms with
         /// the open form of type T until show returns.
@@ -95,11 +89,6 @@ namespace CalveZa.Tests
             ui.Start();
             Assert.True(ui.Join(30000), typeof(T).Name + " did not close");
             Assert.Null(error);
-        }
-
-        private static T field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, All).GetValue(o);
         }
 
         private ComDeviceStatus scan(int deviceAddr)

@@ -15,6 +15,7 @@ using Calderix.Communication.Commands;
 using Calderix.Communication.Types;
 using Calderix.GUI;
 using Xunit;
+using static CalveZa.Tests.TestUi;
 
 namespace CalveZa.Tests
 {
@@ -69,16 +70,6 @@ namespace CalveZa.Tests
         private Delegate handler(Type type, string method)
         {
             return Delegate.CreateDelegate(type, window, typeof(MainWindow).GetMethod(method, All));
-        }
-
-        private static T find<T>(Control parent, string name) where T : Control
-        {
-            return (T)parent.Controls.Find(name, true).Single();
-        }
-
-        private static T field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, All).GetValue(o);
         }
 
         /// <summary>

@@ -1,32 +1,15 @@
 using System.Collections.Generic;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Calderix.Communication.Types;
 using Calderix.GUI;
 using Xunit;
+using static CalveZa.Tests.TestUi;
 
 namespace CalveZa.Tests
 {
     public class GuiTests
     {
-        private const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-        /// <summary>
-        /// Passes a left-button mouse event to the panel as WinForms does (OnMouseDown, ...).
-        /// </summary>
-        private static void mouse(GuiPanel panel, string handler, int x, int y)
-        {
-            MethodInfo m = typeof(Control).GetMethod(handler, All, null, new[] { typeof(MouseEventArgs) }, null);
-            m.Invoke(panel, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
-        }
-
-        private static void click(GuiPanel panel, int x, int y)
-        {
-            mouse(panel, "OnMouseDown", x, y);
-            mouse(panel, "OnMouseUp", x, y);
-        }
-
         private static GuiWidget window(GuiPanel panel, int x, int y, string image)
         {
             GuiWidget w = new GuiWidget(new GfxLoader().Image(image), 1, 1, true);

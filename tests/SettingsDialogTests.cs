@@ -9,17 +9,13 @@ using Calderix.Communication.Types;
 using Calderix.Remote;
 using CalveZa.AdvancedSettings;
 using Xunit;
+using static CalveZa.Tests.TestUi;
 
 namespace CalveZa.Tests
 {
     public class SettingsDialogTests
     {
         private const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-        private static T find<T>(Control parent, string name) where T : Control
-        {
-            return (T)parent.Controls.Find(name, true).Single();
-        }
 
         /// <summary>
         /// A new volume command as the remote setup's "Add new command > Volume" makes it, edited in

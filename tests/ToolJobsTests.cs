@@ -17,6 +17,7 @@ using Calderix.GUI;
 using CalveZa.AdvancedSettings;
 using CalveZa.Stubs;
 using Xunit;
+using static CalveZa.Tests.TestUi;
 
 namespace CalveZa.Tests
 {
@@ -58,13 +59,6 @@ namespace CalveZa.Tests
             Directory.Delete(dir, true);
         }
 
-        private static void waitFor(Func<bool> condition, int ms = 10000)
-        {
-            DateTime end = DateTime.Now.AddMilliseconds(ms);
-            while (!condition() && DateTime.Now < end)
-                Thread.Sleep(10);
-        }
-
         private ComDeviceStatus scan()
         {
             ComDeviceStatus found = null;
@@ -81,34 +75,6 @@ namespace CalveZa.Tests
             amp = new CalderixDevice(new XmlTextReader(xml), com, scan(), 0, 0, true, dict);
             waitFor(() => amp.Data.All(d => !d.Readback));
             return amp;
-        }
-
-        /// <summary>
-        /// Runs the modal form on an STA thread; act is called on it every 50 ms until it closes.
-        /// </summary>
-        private static void showDialog(Form form, Action<Form> act)
-        {
-            Exception error = null;
-            Thread ui = new Thread(() =>
-            {
-                try
-                {
-                    System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-                    timer.Interval = 50;
-                    timer.Tick += (s, e) => act(form);
-                    timer.Start();
-                    form.ShowDialog();
-                    timer.Dispose();
-                }
-                catch (Exception ex)
-                {
-                    error = ex;
-                }
-            });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            Assert.True(ui.Join(30000), form.GetType().Name + " did not close");
-            Assert.Null(error);
         }
 
         /// <summary>

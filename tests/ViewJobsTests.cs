@@ -14,6 +14,7 @@ using Calderix.Communication.Types;
 using Calderix.GUI;
 using CalveZa.ChannelList;
 using Xunit;
+using static CalveZa.Tests.TestUi;
 
 namespace CalveZa.Tests
 {
@@ -56,23 +57,6 @@ namespace CalveZa.Tests
         private static object invoke(object o, string method, params object[] args)
         {
             return o.GetType().GetMethod(method, All).Invoke(o, args);
-        }
-
-        private static T field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, All).GetValue(o);
-        }
-
-        private static void mouse(Control panel, string handler, int x, int y)
-        {
-            MethodInfo m = typeof(Control).GetMethod(handler, All, null, new[] { typeof(MouseEventArgs) }, null);
-            m.Invoke(panel, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
-        }
-
-        private static void click(Control panel, int x, int y)
-        {
-            mouse(panel, "OnMouseDown", x, y);
-            mouse(panel, "OnMouseUp", x, y);
         }
 
         private List<T> of<T>(ChannelType type) where T : DataType
