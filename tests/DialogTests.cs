@@ -120,6 +120,10 @@ namespace CalveZa.Tests
         [Fact]
         public void AddOfflineDeviceAddsTheChosenTypeAtTheChosenAddress()
         {
+            // the Add handler reads speaker.dat where the program's start copies it from its Speaker folder
+            string speakerDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Calderix Audio AG", "Speaker");
+            Directory.CreateDirectory(speakerDir);
+            File.Copy(Path.Combine(Path.GetDirectoryName(new Uri(typeof(MainWindow).Assembly.CodeBase).LocalPath), "Speaker", "speaker.dat"), Path.Combine(speakerDir, "speaker.dat"), true);
             CalderixCom com = new CalderixCom("CalveZaTests", false);
             GuiPanel deviceView = new GuiPanel(true);
             set("com", com);

@@ -201,16 +201,25 @@ namespace CalveZa.Tests
         }
 
         /// <summary>
+        /// The speaker view's panel with a tile for each of the amplifier's channels.
+        /// </summary>
+        private GuiPanel speakerView()
+        {
+            GuiPanel panel = new GuiPanel(true);
+            Speakers view = new Speakers(parent, panel, devices, dict);
+            foreach (CurrentSpeakerPresetName speaker in amp.Data.OfType<CurrentSpeakerPresetName>())
+                view.FeedSpeaker(speaker, amp.Status.DeviceClass, amp.StackId, amp.StackMax, amp.Alias.Name);
+            return panel;
+        }
+
+        /// <summary>
         /// Speaker view: the two tiles of the amplifier, marked with a rubber band and grouped
         /// through a tile's context menu, are marked together from then on when one is clicked.
         /// </summary>
         [Fact]
         public void GroupedSpeakerTilesAreMarkedTogether()
         {
-            GuiPanel panel = new GuiPanel(true);
-            Speakers view = new Speakers(parent, panel, devices, dict);
-            foreach (CurrentSpeakerPresetName speaker in amp.Data.OfType<CurrentSpeakerPresetName>())
-                view.FeedSpeaker(speaker, amp.Status.DeviceClass, amp.StackId, amp.StackMax, amp.Alias.Name);
+            GuiPanel panel = speakerView();
             List<GuiSpeakerWidget> tiles = panel.AllWidgets.OfType<GuiSpeakerWidget>().ToList();
             Assert.Equal(2, tiles.Count);
 
@@ -226,6 +235,27 @@ namespace CalveZa.Tests
             click(panel, tiles[1].X + 50, tiles[1].Y + 50);
 
             Assert.Equal(tiles.OrderBy(t => t.X), panel.MarkedWidgets.OfType<GuiSpeakerWidget>().OrderBy(t => t.X));
+        }
+
+        /// <summary>
+        /// Speaker view: a tile dragged down and to the right stays where it was dropped, and its
+        /// channel's SpeakerPosition holds that place (so it is sent to the device).
+        /// </summary>
+        [Fact]
+        public void DraggedSpeakerTileStaysAndStoresItsPlace()
+        {
+            GuiPanel panel = speakerView();
+            GuiSpeakerWidget tile = panel.AllWidgets.OfType<GuiSpeakerWidget>().OrderBy(t => t.X).First();
+            SpeakerPosition position = amp.Data.OfType<SpeakerPosition>().Single(p => p.Channel == tile.Channel);
+            int x = tile.X + 300, y = tile.Y + 200;
+
+            mouse(panel, "OnMouseDown", tile.X + 50, tile.Y + 50);
+            mouse(panel, "OnMouseMove", x + 50, y + 50);
+            mouse(panel, "OnMouseUp", x + 50, y + 50);
+
+            Assert.Equal(new Point(x, y), new Point(tile.X, tile.Y));
+            Assert.Equal(new Point(x, y), new Point(position.X, position.Y));
+            Assert.True(position.Changed);
         }
 
         /// <summary>

@@ -200,7 +200,8 @@ namespace Calderix.GUI
 
         private void position_NewData(object sender, EventArgs e)
         {
-            applyPosition();
+            if (!applyingPosition)
+                applyPosition();
         }
 
         /// <summary>
@@ -223,8 +224,10 @@ namespace Calderix.GUI
         {
             if (storePosition && !applyingPosition && position != null)
             {
+                applyingPosition = true;
                 DataValue.Set(position, "X", base.X);
                 DataValue.Set(position, "Y", base.Y);
+                applyingPosition = false;
             }
         }
 
