@@ -1286,15 +1286,7 @@ namespace CalveZa
 
         private void grid_SelectionChanged(object sender, EventArgs e)
         {
-            // Mono raises SelectionChanged for each row a click deselects; the groups follow the
-            // settled selection, as .NET raises it once. While the view is disposed (the grid is
-            // taken off its panel first) Mono clears the selection, and the groups leave it so.
-            if (grid.Parent == null)
-                return;
-            if (grid.IsHandleCreated)
-                grid.BeginInvoke(new MethodInvoker(updateGroupSelections));
-            else
-                updateGroupSelections();
+            grid.AfterSelectionSettles(updateGroupSelections);
         }
 
         /// <summary>
