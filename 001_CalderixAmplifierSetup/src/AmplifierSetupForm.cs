@@ -606,6 +606,8 @@ namespace Calderix.AmplifierSetup
                 //check if file type and version are ok
                 if (reader != null)
                 {
+                    try
+                    {
 
                     // Only the first <preset> element is inspected. Type "amplifier" with any
                     // other version is reported as a newer format; anything else cannot be loaded.
@@ -713,7 +715,19 @@ namespace Calderix.AmplifierSetup
                     {
                         MessageBox.Show("Can't load file", "Error");
                     }
-                    reader.Close();
+                    }
+                    catch (XmlException ex)
+                    {
+                        MessageBox.Show(ex.Message, "Error");
+                    }
+                    catch (IOException ex)
+                    {
+                        MessageBox.Show(ex.Message, "Error");
+                    }
+                    finally
+                    {
+                        reader.Close();
+                    }
                 }
             }
         }
