@@ -640,6 +640,7 @@ namespace Calderix.Focus
 				else {flags=2; }
 				}
 				DataListUpdate(this.BoxId, 1, 5, beam1, flags, nochange);
+				DataListUpdate(this.BoxId, 1, 6, hipass1, (byte)(hpon1 ? 1 : 0), nochange);
 				DataListUpdate(this.BoxId, 1, 7, gain1,0, nochange);
 				// Center is always sent with flag 1, unlike the other plain values which use 0.
 				DataListUpdate(this.BoxId, 1, 8, center1,1, nochange);
@@ -664,6 +665,7 @@ namespace Calderix.Focus
 				else {flags=2;}
 				}
 				DataListUpdate(this.BoxId, 2, 5, beam2, flags, nochange);
+				DataListUpdate(this.BoxId, 2, 6, hipass2, (byte)(hpon2 ? 1 : 0), nochange);
 				DataListUpdate(this.BoxId, 2, 7, gain2,0, nochange);
 				DataListUpdate(this.BoxId, 2, 8, center2,1, nochange);
 			}
