@@ -159,7 +159,7 @@ namespace Calderix.Focus
 
 			/// <summary>
 			/// Flag layout for parameter 5: bit 0 = beam on, bit 1 = BHW, bit 2 = upside down. The
-			/// BHW1 setter leaves bit 2 clear.
+			/// BHW1 setter keeps bit 2 as well.
 			/// </summary>
 			public bool BHW1(bool value)
 			{
@@ -173,6 +173,8 @@ namespace Calderix.Focus
 					{
 						flag = (byte)(flag + 2);
 					}
+					if (upsidedown == true)
+						flag = (byte)(flag + 4);
 					DataListUpdate(BoxId, 1, 5, beam1, flag, 0);
 					ValueChanged();
 				}
@@ -476,11 +478,11 @@ namespace Calderix.Focus
 				// to 1, and near the cutoff it falls.
 				double wn1 = (freq * freq / speaker[1].hipass[1] / speaker[1].hipass[1]);
 				double q1 = 0.71;
-				double bandpass1 = (wn1 / (wn1 - (2 - 1.0 / q1 / q1) + 1.0 / wn1));
+				double bandpass1 = Math.Sqrt(wn1 / (wn1 - (2 - 1.0 / q1 / q1) + 1.0 / wn1));
 				bandpass1 = bandpass1 * bandpass1;
 
 				double wn2 = (freq * freq / speaker[1].hipass[2] / speaker[1].hipass[2]);
-				double bandpass2 = (wn2) / (wn2 - (2 - 1.0 / q1 / q1) + 1.0 / wn2);
+				double bandpass2 = Math.Sqrt((wn2) / (wn2 - (2 - 1.0 / q1 / q1) + 1.0 / wn2));
 				bandpass2 = bandpass2 * bandpass2;
 
 				// When upside down, gain and delay are taken from the mirrored speaker while the
