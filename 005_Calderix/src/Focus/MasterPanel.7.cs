@@ -146,9 +146,9 @@ namespace Calderix.Focus
 				//Datapoints
 				double frqpt = 10;
 				int Xinc = 2;
-				// deltax is the log10 span per pixel, from 100 Hz up to xmax_unit. For 400 pixels
-				// and 10 kHz, deltax = (4 - 2) / 400 = 0.005.
-				double deltax = (System.Math.Log10(frqdraw.xaxis.xmax_unit) -  System.Math.Log10(100))/frqdraw.draw.xmaxbmp ;
+				// deltax is the log10 span per pixel, from xmin_unit up to xmax_unit. For 400 pixels,
+				// 80 Hz and 10 kHz, deltax = (4 - log10 80) / 400 ≈ 0.00524.
+				double deltax = (System.Math.Log10(frqdraw.xaxis.xmax_unit) -  System.Math.Log10(frqdraw.xaxis.xmin_unit))/frqdraw.draw.xmaxbmp ;
 
 				Pen tpen;
 				g.SmoothingMode = SmoothingMode.AntiAlias;
@@ -182,9 +182,9 @@ namespace Calderix.Focus
 				//drawing graph
 				for (int i = 1;  Xinc*i<= frqdraw.draw.xmaxbmp; i++)
 				{
-					// The frequency at pixel x is 100 * 10^(x * deltax). With deltax 0.005, pixel
-					// 200 gives 100 * 10^1 = 1000 Hz.
-					frqpt = 100 * System.Math.Pow(10,Xinc*i*deltax); //Datapoints
+					// The frequency at pixel x is xmin_unit * 10^(x * deltax). Pixel 0 gives
+					// xmin_unit and the last pixel gives xmax_unit.
+					frqpt = frqdraw.xaxis.xmin_unit * System.Math.Pow(10,Xinc*i*deltax); //Datapoints
 					// Screen y is flipped with ymax - pointy, so the level is taken at the clicked
 					// point measured from the bottom.
 					spl = calc_spl(frqpt , pointx,  ymax - pointy, 1, distanceMeter); //in SPL
@@ -288,7 +288,7 @@ namespace Calderix.Focus
                         // Older firmware on these four LF models takes its delays through
                         // SetLFdelay. All other devices go through the per-speaker change flags
                         // below.
-                        if (this.setup.firmwareversion[0] <= 2 & this.setup.firmwareversion[1] <= 2 & (this.setup.DeviceName == "LF-120" | this.setup.DeviceName == "LFI-120" | this.setup.DeviceName == "LF-220" | this.setup.DeviceName == "LFI-220"))
+                        if ((this.setup.firmwareversion[0] < 2 | (this.setup.firmwareversion[0] == 2 & this.setup.firmwareversion[1] <= 2)) & (this.setup.DeviceName == "LF-120" | this.setup.DeviceName == "LFI-120" | this.setup.DeviceName == "LF-220" | this.setup.DeviceName == "LFI-220"))
                         {
                             SetLFdelay(channel, myline.no_of_speaker, this.setup.BoxId);
 
