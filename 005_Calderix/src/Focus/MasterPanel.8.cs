@@ -610,9 +610,8 @@ namespace Calderix.Focus
                 line = "                    \"Input\"";
                 myWriter.WriteLine(line);
 
-                // This string literal has no closing quote, and the same text is written for the
-                // second beam.
-                line = "                        \"Internal Filter\", \"keyFilterDef1";
+                // The same text is written for the second beam.
+                line = "                        \"Internal Filter\", \"keyFilterDef1\"";
                 myWriter.WriteLine(line);
 
                 line = "                            \"Override Setting\", \"Steerable\"";
@@ -740,7 +739,7 @@ namespace Calderix.Focus
                 line = "                    \"Input\"";
                 myWriter.WriteLine(line);
 
-                line = "                        \"Internal Filter\", \"keyFilterDef1";
+                line = "                        \"Internal Filter\", \"keyFilterDef1\"";
                 myWriter.WriteLine(line);
 
                 line = "                            \"Override Setting\", \"Steerable\"";
