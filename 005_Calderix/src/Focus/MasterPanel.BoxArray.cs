@@ -37,7 +37,7 @@ namespace Calderix.Focus
                     // in the file.
                     rxml.XmlResolver = null;
                 }
-                catch { MessageBox.Show("Open File", "Read Error!", MessageBoxButtons.OK, MessageBoxIcon.Warning); }
+                catch { MessageBox.Show("Open File", "Read Error!", MessageBoxButtons.OK, MessageBoxIcon.Warning); return; }
 
                 // The reader moves forward through every node. Each case below reads only the
                 // attributes of its start element and then goes on to the next node.
