@@ -20,6 +20,7 @@ namespace Calderix.Focus
         private int bassarray_spk_chn;
         private bool bassarray_newdata = false;
         private bool reconstruct_bassarray_active = false;
+        private readonly object bassarray_lock = new object();
 
         Calderix.Communication.CalderixCom com;
         BoxArray MyBox;
@@ -1123,9 +1124,14 @@ namespace Calderix.Focus
             // later passes. The pause of 100 ms between passes throttles it.
             while (bassarray_newdata == true)
             {
-                bassarray_newdata = false;
-                int bassarray_adr = bassarray_spk_adr;
-                int bassarray_chn = bassarray_spk_chn;
+                int bassarray_adr;
+                int bassarray_chn;
+                lock (bassarray_lock)
+                {
+                    bassarray_newdata = false;
+                    bassarray_adr = bassarray_spk_adr;
+                    bassarray_chn = bassarray_spk_chn;
+                }
                 Boolean stackfound = false;
                 LineDataSet tempset = new LineDataSet();
 
@@ -1239,6 +1245,14 @@ namespace Calderix.Focus
                     }
                 }
                 System.Threading.Thread.Sleep(100);
+                lock (bassarray_lock)
+                {
+                    if (bassarray_newdata == false)
+                    {
+                        reconstruct_bassarray_active = false;
+                        return;
+                    }
+                }
             }
             reconstruct_bassarray_active = false;
         }
@@ -1251,19 +1265,23 @@ namespace Calderix.Focus
             {
                 DataType par = (DataType)sender;
 
-                this.bassarray_spk_adr = par.DeviceAddr;
-                this.bassarray_spk_chn = par.Channel;
-                // If a re-fit thread is already running, setting the flag is enough for it to make
-                // another pass. These flags are shared between threads without locking.
-                if (this.reconstruct_bassarray_active)
+                lock (bassarray_lock)
                 {
-                    this.bassarray_newdata = true;
-                }
-                else
-                {
-                    this.bassarray_newdata = true;
-                    System.Threading.Thread mythread = new System.Threading.Thread(reconstruct_bassarray);
-                    mythread.Start();
+                    this.bassarray_spk_adr = par.DeviceAddr;
+                    this.bassarray_spk_chn = par.Channel;
+                    // If a re-fit thread is already running, setting the flag is enough for it to make
+                    // another pass. These flags are shared between threads under a lock.
+                    if (this.reconstruct_bassarray_active)
+                    {
+                        this.bassarray_newdata = true;
+                    }
+                    else
+                    {
+                        this.bassarray_newdata = true;
+                        this.reconstruct_bassarray_active = true;
+                        System.Threading.Thread mythread = new System.Threading.Thread(reconstruct_bassarray);
+                        mythread.Start();
+                    }
                 }
             }
         }
