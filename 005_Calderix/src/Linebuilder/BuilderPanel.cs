@@ -90,9 +90,9 @@ namespace Calderix.Linebuilder
 				lsize.Location = new System.Drawing.Point(x,y);
 
 				tsize.Parent = this;
-				// Defaults use a comma as decimal separator, so they parse only under a culture
-				// that reads the comma that way.
-				tsize.Text = "0,100";
+				// Defaults are written with the current culture's decimal separator, so they
+				// parse back the same way.
+				tsize.Text = (0.100).ToString("0.000");
 				tsize.Location = new System.Drawing.Point(d,y);
 
 
@@ -105,7 +105,7 @@ namespace Calderix.Linebuilder
 				lspace.Location = new System.Drawing.Point(x,y);
 
 				tspace.Parent = this;
-				tspace.Text = "0,105";
+				tspace.Text = (0.105).ToString("0.000");
 				tspace.Location = new System.Drawing.Point(d,y);
 
 			System.Windows.Forms.Label lspl = new System.Windows.Forms.Label();
@@ -144,7 +144,7 @@ namespace Calderix.Linebuilder
 				lwidth.Location = new System.Drawing.Point(x,y);
 
 				twidth.Parent = this;
-				twidth.Text = "0,12";
+				twidth.Text = (0.12).ToString("0.00");
 				twidth.Location = new System.Drawing.Point(d,y);
 
 			System.Windows.Forms.Label lheight = new System.Windows.Forms.Label();
@@ -156,7 +156,7 @@ namespace Calderix.Linebuilder
 				lheight.Location = new System.Drawing.Point(x,y);
 
 				theight.Parent = this;
-				theight.Text = "1,20";
+				theight.Text = (1.20).ToString("0.00");
 				theight.Location = new System.Drawing.Point(d,y);
 
 			System.Windows.Forms.Label ldepth = new System.Windows.Forms.Label();
@@ -168,7 +168,7 @@ namespace Calderix.Linebuilder
 				ldepth.Location = new System.Drawing.Point(x,y);
 
 				tdepth.Parent = this;
-				tdepth.Text = "0,15";
+				tdepth.Text = (0.15).ToString("0.00");
 				tdepth.Location = new System.Drawing.Point(d,y);
 
 			System.Windows.Forms.Label loffset = new System.Windows.Forms.Label();
@@ -180,7 +180,7 @@ namespace Calderix.Linebuilder
 				loffset.Location = new System.Drawing.Point(x,y);
 
 				toffset.Parent = this;
-				toffset.Text = "0,20";
+				toffset.Text = (0.20).ToString("0.00");
 				toffset.Location = new System.Drawing.Point(d,y);
 
 			x = 20;
@@ -230,9 +230,9 @@ namespace Calderix.Linebuilder
 
 			if (res == DialogResult.OK)
 				{
-				// Only the loaded file is decoded here, without the gzip check that xmlreadstream
-				// does.
-				newline = xmlreadfile(openFileDialog1.FileName);
+				// The loaded file is decoded through xmlreadstream, which inflates gzip data
+				// first.
+				newline = xmlreadstream(new MemoryStream(File.ReadAllBytes(openFileDialog1.FileName)));
 				filldata(newline);
 				
 				}
