@@ -53,7 +53,7 @@ namespace CalveZa.ChannelList
                     // ReadBackValue is read as a percentage: with a 23 px slot the drawable width
                     // is 21, so a value of 50 fills Math.Round(10.5) = 10 px. Values outside
                     // 0..100 draw past the outline or with a negative width.
-                    int readyWidth = (int)Math.Round((signalWidth - 2) / 100.0 * statusEntry.ReadBackValue);
+                    int readyWidth = statusEntry != null ? (int)Math.Round((signalWidth - 2) / 100.0 * statusEntry.ReadBackValue) : 0;
                     graphics.FillRectangle(new SolidBrush(getSignalColor(i)), offsetX + signalWidth * i, offsetY, readyWidth, height);
                 }
                 else
@@ -91,7 +91,7 @@ namespace CalveZa.ChannelList
                 case 2:
                     // The standby slot stays unlabelled when the channel has no standby object, so
                     // an empty grey block marks that it is unsupported.
-                    if (statusEntry.StandbyAvailable)
+                    if (statusEntry != null && statusEntry.StandbyAvailable)
                     {
                         return "SB";
                     }
