@@ -138,7 +138,21 @@ namespace CalveZa
                     ComDeviceStatus comDevice = com.AddOfflineDevice(change.NewDeviceAddr, change.DeviceClassWithHw);
                     string deviceName = CalderixDeviceInformation.Instance.GetDeviceName(comDevice.DeviceClass);
                     comDevice.SetDeviceName(deviceName);
-                    change.Update(comDevice);
+                    try
+                    {
+                        if (grid.InvokeRequired)
+                        {
+                            grid.BeginInvoke(new Action<ComDeviceStatus>(change.Update), new object[] { comDevice });
+                        }
+                        else
+                        {
+                            change.Update(comDevice);
+                        }
+                    }
+                    catch
+                    {
+                        // simply ignore; used for running asynch as the UI may be killed
+                    }
                 }
             }
         }
