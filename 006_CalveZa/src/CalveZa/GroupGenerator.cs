@@ -47,7 +47,7 @@ namespace CalveZa
                 grid.Rows.Add(new object[] {ch, ch.ChannelNumber, ch.DeviceAddr, ch.Device, ch.Name});
                 // Every listed generator starts switched off when the dialog opens. The assignment
                 // is skipped when the flags are already None.
-                if (ch.Generator.Flags != Generator.Flag.None)
+                if (ch.Generator != null && ch.Generator.Flags != Generator.Flag.None)
                 {
                     ch.Generator.Flags = Generator.Flag.None;
                 }
