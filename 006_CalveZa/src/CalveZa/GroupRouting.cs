@@ -487,6 +487,17 @@ namespace CalveZa
 			this.setRouting(false, false);
 		}
 
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			foreach (GroupRouting.GroupRoutingChannel channel in this.groupRouting)
+			{
+				channel.Signals.NewData -= this.newData;
+				foreach (Routing rao in channel.Routing)
+					rao.NewData -= this.newData;
+			}
+			base.OnFormClosed(e);
+		}
+
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing && this.components != null)
