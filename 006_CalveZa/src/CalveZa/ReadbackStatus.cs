@@ -55,9 +55,9 @@ namespace CalveZa
                 for (int i = 1; i <= 8; i++)
                 {
                     // Percentage of entries with Readback clear, e.g. 3 of 4 gives 75.
-                    this.value[i] = (int)Math.Round((double)array2[i] / (double)array[i] * 100.0);
+                    this.value[i] = array[i] == 0 ? 100 : (int)Math.Round((double)array2[i] / (double)array[i] * 100.0);
                 }
-                int num = (int)Math.Round((double)array2[0] / (double)array[0] * 100.0);
+                int num = array[0] == 0 ? 100 : (int)Math.Round((double)array2[0] / (double)array[0] * 100.0);
                 // Only a change in the overall percentage raises NewData; channel percentages
                 // update silently.
                 if (num != this.value[0])
