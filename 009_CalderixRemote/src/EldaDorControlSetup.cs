@@ -1812,7 +1812,7 @@ namespace Calderix.Remote
             this.writePos = 0;
             // The bar advances by a fixed step per 128-byte block. For example, a 1024-byte image
             // is 8 blocks, giving 12 per block, and the last block is clamped to 100 in writeNext.
-            this.progressStep = (int)(100 / (transferStream.Length / SIZE));
+            this.progressStep = (int)(100 / Math.Max(1L, transferStream.Length / SIZE));
             this.sendIdSetEeprom = com.GetNextSendId();
             com.Send(new SetEEProm(deviceAddr, EEADDR, 3, this.sendIdSetEeprom));
         }
@@ -1937,7 +1937,7 @@ namespace Calderix.Remote
                         // is split over the 128-byte blocks. For example, a length of 640 gives 5
                         // blocks and a step of 18 per block. The result is clamped at 100 when the
                         // reply arrives.
-                        this.progressStep = (int)(90 / (length / SIZE));
+                        this.progressStep = (int)(90 / Math.Max(1, length / SIZE));
                         this.addr = this.startAddr;
                         this.readBackStream = new MemoryStream();
                         this.readBackWriter = new BinaryWriter(this.readBackStream);
