@@ -134,10 +134,11 @@ namespace Calderix.FwUpdate
 				// look for existing device
 				foreach (DataGridViewRow row in deviceList.Rows)
 				{
-					// Rows are matched by DeviceAddr. A repeat answer, such as the query sent
+					// Rows are matched by DeviceAddr and node. A repeat answer, such as the query sent
 					// after flashing, only refreshes the installed version. The check box,
 					// Available and Node cells keep their values.
-					if ((row.Cells["cnDevice"].Value as DeviceTag).DeviceAddr == tag.DeviceAddr)
+					if ((row.Cells["cnDevice"].Value as DeviceTag).DeviceAddr == tag.DeviceAddr
+						&& object.Equals(row.Cells["cnNode"].Value, comNodeInfo))
 					{
 						row.Cells["cnVersion"].Value = tag.Version.ToString();
 						add = false;
@@ -356,7 +357,7 @@ namespace Calderix.FwUpdate
 						}
 						else
 						{
-							updateStatus(tag.DeviceAddr, "file error");
+							updateStatus(tag.DeviceAddr, comNodeInfo, "file error");
 							globalCount--;
 							// Moves straight on to the next device of the same node, since no
 							// process event will do it.
@@ -367,7 +368,7 @@ namespace Calderix.FwUpdate
 					else
 					{
 						// no firmware available for this device
-						updateStatus(tag.DeviceAddr, "no update available");
+						updateStatus(tag.DeviceAddr, comNodeInfo, "no update available");
 						globalCount--;
 						updateDevices(comNodeInfo);
 					}
@@ -391,9 +392,9 @@ namespace Calderix.FwUpdate
 			// get new device info
 			com.Send(new GetDeviceInfo(process.DeviceAddr, 5, 0));
 
-			updateStatus(process.DeviceAddr, "ready");
+			updateStatus(process.DeviceAddr, process.ComNodeInfo, "ready");
 			// Unchecks the row so another Start does not flash the device again.
-			deselect(process.DeviceAddr);
+			deselect(process.DeviceAddr, process.ComNodeInfo);
 
 			globalCount--;
 			updateDevices(process.ComNodeInfo);
@@ -403,22 +404,22 @@ namespace Calderix.FwUpdate
 		{
 			FwpakProcess process = sender as FwpakProcess;
 
-			updateStatus(process.DeviceAddr, e.ToString());
+			updateStatus(process.DeviceAddr, process.ComNodeInfo, e.ToString());
 		}
 
-		private delegate void UpdateStatusDelegate(int deviceAddr, string statusText);
+		private delegate void UpdateStatusDelegate(int deviceAddr, ComNodeInfo comNodeInfo, string statusText);
 		/// <summary>
 		/// Marshals to the grid's thread like addDevice. Any exception while writing the cell is
 		/// swallowed.
 		/// </summary>
-		private void updateStatus(int deviceAddr, string statusText)
+		private void updateStatus(int deviceAddr, ComNodeInfo comNodeInfo, string statusText)
 		{
 			try
 			{
 				if (deviceList.InvokeRequired)
 				{
 					UpdateStatusDelegate del = new UpdateStatusDelegate(updateStatus);
-					deviceList.BeginInvoke(del, deviceAddr, statusText);
+					deviceList.BeginInvoke(del, deviceAddr, comNodeInfo, statusText);
 					return;
 				}
 				else
@@ -426,7 +427,8 @@ namespace Calderix.FwUpdate
 					// update status column
 					foreach (DataGridViewRow row in deviceList.Rows)
 					{
-						if ((row.Cells["cnDevice"].Value as DeviceTag).DeviceAddr == deviceAddr)
+						if ((row.Cells["cnDevice"].Value as DeviceTag).DeviceAddr == deviceAddr
+							&& object.Equals(row.Cells["cnNode"].Value, comNodeInfo))
 						{
 							row.Cells["cnStatus"].Value = statusText;
 						}
@@ -439,15 +441,15 @@ namespace Calderix.FwUpdate
 			}
 		}
 
-		private delegate void DeselectDelegate(int deviceAddr);
-		private void deselect(int deviceAddr)
+		private delegate void DeselectDelegate(int deviceAddr, ComNodeInfo comNodeInfo);
+		private void deselect(int deviceAddr, ComNodeInfo comNodeInfo)
 		{
 			try
 			{
 				if (deviceList.InvokeRequired)
 				{
 					DeselectDelegate del = new DeselectDelegate(deselect);
-					deviceList.BeginInvoke(del, deviceAddr);
+					deviceList.BeginInvoke(del, deviceAddr, comNodeInfo);
 					return;
 				}
 				else
@@ -455,7 +457,8 @@ namespace Calderix.FwUpdate
 					// deselect row
 					foreach (DataGridViewRow row in deviceList.Rows)
 					{
-						if ((row.Cells["cnDevice"].Value as DeviceTag).DeviceAddr == deviceAddr)
+						if ((row.Cells["cnDevice"].Value as DeviceTag).DeviceAddr == deviceAddr
+							&& object.Equals(row.Cells["cnNode"].Value, comNodeInfo))
 						{
 							row.Cells["cnUpdate"].Value = false;
 						}
@@ -471,7 +474,7 @@ namespace Calderix.FwUpdate
 		private void process_Fail(object sender, FailEventArgs e)
 		{
 			FwpakProcess process = sender as FwpakProcess;
-			updateStatus(process.DeviceAddr, "failed");
+			updateStatus(process.DeviceAddr, process.ComNodeInfo, "failed");
 			globalCount--;
 			updateDevices(process.ComNodeInfo);
 		}
