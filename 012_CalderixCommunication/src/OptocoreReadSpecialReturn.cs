@@ -44,7 +44,7 @@ namespace Calderix.Communication {
                     devId = data[INDEX_DEVID];
                     parId = data[INDEX_PARID];
                     // mainboard optocore
-                    if (boardB == boardEmpty && boardA == boardCalderix) {
+                    if (boardB == boardCalderix) {
                         calteZa = true;
                         calderix = true;
                     }
