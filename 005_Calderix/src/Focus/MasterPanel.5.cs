@@ -634,11 +634,12 @@ namespace Calderix.Focus
 				if (beamon1) { flags=1;}
 				// Beam flags: bit 0 is beam on, bit 1 is side lobe optimize. Off/off gives 0, on
 				// only gives 1, optimize only gives 2, both give 3, the same values Beam1 and
-				// Beam2 build with flags+=2.
+				// Beam2 build with flags+=2. Beam 1 adds 4 when upside down, as Beam1 does.
 				if (bhw1)
 				{ if (flags==1) { flags=3;}
 				else {flags=2; }
 				}
+				if (upsidedown) {flags+=4;}
 				DataListUpdate(this.BoxId, 1, 5, beam1, flags, nochange);
 				DataListUpdate(this.BoxId, 1, 6, hipass1, (byte)(hpon1 ? 1 : 0), nochange);
 				DataListUpdate(this.BoxId, 1, 7, gain1,0, nochange);
@@ -781,8 +782,9 @@ namespace Calderix.Focus
 					if (beam1<-90) beam1=-90;
 					byte flags=0;
 					if (beamon1) { flags=1;}
-					// Gives the same 0..3 flag values as the nested if blocks in DataListRefresh.
+					// Gives the same flag values as DataListRefresh, upside-down bit included.
 					if (bhw1) {flags+=2;}
+					if (upsidedown) {flags+=4;}
 					DataListUpdate(this.BoxId, 1, 5, beam1, flags, 0);
 					
 					// The device list is always updated, but listeners are only told when the beam
