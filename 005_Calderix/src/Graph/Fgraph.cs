@@ -815,9 +815,7 @@ namespace Calderix.Graph
 
 			double lpx = (Math.Log10(max)-Math.Log10(min))/(maxpix);
 			
-			// The result is scaled from 10, not from min, so it matches utpxlog only when min is
-			// 10.
-			lpx = (10*(Math.Pow(10,value*lpx)));
+			lpx = (min*(Math.Pow(10,value*lpx)));
 
 			return (double)(lpx);
 		}
