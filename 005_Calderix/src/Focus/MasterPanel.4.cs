@@ -327,11 +327,22 @@ public partial class MasterPanel : Panel
 				EventArgs e = new EventArgs();
 				// The file is read into the setup before it is stored in the list and the controls
 				// are refreshed from it.
+				try
+				{
 				MyBox.ReadData( dialog.FileName );
 				StoreDataToList(MyBox.setup);
 
 				MyBox.myline.LineDaten.sendenable = true;
 				ControlsUpdate( GetControlsEnable( MyBox.setup.BoxId ), true);
+				}
+				catch (System.Xml.XmlException ex)
+				{
+					MessageBox.Show(ex.Message, "Read Error!", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				}
+				catch (IOException ex)
+				{
+					MessageBox.Show(ex.Message, "Read Error!", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				}
 			}
 		}
 		public void ReadSetupFromStream( MemoryStream mstream )
