@@ -32,6 +32,7 @@ namespace CalveZa.AdvancedSettings
         private DataGridViewTextBoxColumn cnSwitch1;
         private DataGridViewTextBoxColumn cnSwitch2;
         private DataGridViewTextBoxColumn cnPasswordLock;
+        private List<AdvancedSettingsData> advancedSettingsData;
 
         private delegate void GridRefreshDelegate();
 
@@ -239,6 +240,7 @@ namespace CalveZa.AdvancedSettings
 
         private void initData(List<AdvancedSettingsData> advancedSettingsData)
         {
+            this.advancedSettingsData = advancedSettingsData;
             foreach (AdvancedSettingsData d in advancedSettingsData)
             {
                 // The cell order must match the column order from initColumns. The same object
@@ -680,6 +682,13 @@ namespace CalveZa.AdvancedSettings
         #endregion // Private functions
 
         #region IDispose implementation
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            foreach (AdvancedSettingsData d in this.advancedSettingsData)
+                d.NewData -= new EventHandler(device_NewData);
+            base.OnFormClosed(e);
+        }
 
         protected override void Dispose(bool disposing)
         {
