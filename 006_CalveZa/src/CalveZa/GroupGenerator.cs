@@ -305,6 +305,7 @@ namespace CalveZa
         private void GroupGenerator_FormClosed(object sender, FormClosedEventArgs e)
         {
             resetCurrentGenerator();
+            generatorControl.ResetConnectedData();
         }
         
         protected override void Dispose(bool disposing)
