@@ -184,6 +184,31 @@ namespace CalveZa.Tests
         }
 
         [Fact]
+        public void UpsideDownStaysSetWhileTheBeamIsEdited()
+        {
+            addDevice(5);
+            select(5);
+            click("bupsidedown");
+            Assert.Equal(4, data<LineFocusParameters>(5, 1, 5).Flags & 4);
+
+            edit("beam", "30");
+            Assert.Equal(30.0, data<LineFocusParameters>(5, 1, 5).Value);
+            Assert.Equal(4, data<LineFocusParameters>(5, 1, 5).Flags & 4);
+
+            click("bhwon");
+            Assert.Equal(6, data<LineFocusParameters>(5, 1, 5).Flags & 6);
+        }
+
+        /// <summary>
+        /// Clicks a check box of the panel, which toggles it and raises its Click.
+        /// </summary>
+        private void click(string box)
+        {
+            typeof(Control).GetMethod("OnClick", All).Invoke(field<CheckBox>(box), new object[] { EventArgs.Empty });
+            pump(50);
+        }
+
+        [Fact]
         public void SavedConfigurationLoadsBack()
         {
             string file = Path.Combine(Path.GetTempPath(), "focus_" + Guid.NewGuid().ToString("N") + ".ffc");
