@@ -153,6 +153,18 @@ namespace CalveZa.Tests
         }
 
         /// <summary>
+        /// A device with nothing to read back, as the remote switch, counts as read back in full.
+        /// </summary>
+        [Fact]
+        public void NothingToReadBackCountsAsComplete()
+        {
+            ReadbackStatus readback = new ReadbackStatus();
+            readback.Calculate(new List<DataType>());
+            Assert.True(readback.Ready);
+            Assert.Equal(100, readback.GetTotalValue());
+        }
+
+        /// <summary>
         /// Loading a preset on a device sends LoadPreset (0x05, MSB 1, LSB the preset) and asks
         /// the device again for all its values but the speaker presets and the generator.
         /// </summary>
