@@ -111,7 +111,7 @@ namespace CalveZa.Tests
         [Fact]
         public void ShippedSpeakerDatabaseLoads()
         {
-            DalmeLia db = new DalmeLia(Path.Combine(appFolder, "Speaker", "speaker.dat"));
+            SpeakerDatabase db = new SpeakerDatabase(Path.Combine(appFolder, "Speaker", "speaker.dat"));
             Assert.Equal(4, db.GetSpeakerCount());
             Assert.Equal(0x0300, db.GetCurrentHwVersion(0x0300));
             Assert.Equal("CX-12", db.GetSpeaker(0x0300, 1, 2).Name);

@@ -248,7 +248,7 @@ namespace CalveZa.Tests
 
             CalderixDevice device = amplifier();
             object pkg = Activator.CreateInstance(typeof(MainWindow).Assembly.GetType("Calderix.SpeakerPackage"), All, null, new object[] { file }, null);
-            DalmeLia.CalderixSpeakerData speaker = new DalmeLia.CalderixSpeakerData((byte[])pkg.GetType().GetMethod("GetArray", Type.EmptyTypes).Invoke(pkg, null));
+            SpeakerDatabase.CalderixSpeakerData speaker = new SpeakerDatabase.CalderixSpeakerData((byte[])pkg.GetType().GetMethod("GetArray", Type.EmptyTypes).Invoke(pkg, null));
             device.WriteSpeakerPreset(speaker.GetArray(3), 3);
 
             SpeakerPresetName preset = device.Data.OfType<SpeakerPresetName>().Single(p => p.Nr == 3);

@@ -1103,7 +1103,7 @@ namespace CalveZa
         /// leaves the choice of speaker to the dialog. Unlike the database path, this check applies
         /// the 2.10.3 minimum even when the version is not set.
         /// </summary>
-        private void showSpeakerDatabase(Calderix.DalmeLia.CalderixSpeakerData speakerData)
+        private void showSpeakerDatabase(Calderix.SpeakerDatabase.CalderixSpeakerData speakerData)
         {
             List<CalderixDevice> calderixDevices = new List<CalderixDevice>();
             List<int> deviceAddrs = getDeviceAddrList();

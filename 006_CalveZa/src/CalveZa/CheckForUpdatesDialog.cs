@@ -175,7 +175,7 @@ namespace CalveZa
                         //Try reading local version information.
                         try
                         {
-                            DalmeLia db = new DalmeLia(localPath);
+                            SpeakerDatabase db = new SpeakerDatabase(localPath);
                             localVersion = db.Version;
                             localDate = db.Date;
                         }
@@ -214,7 +214,7 @@ namespace CalveZa
                             {
                                 // Re-reads the written file so the status shows the version and
                                 // date actually stored.
-                                DalmeLia newDb = new DalmeLia(localPath);
+                                SpeakerDatabase newDb = new SpeakerDatabase(localPath);
                                 setSpeakerDatabaseStatus(String.Format(dict.Get(295),newDb.Version,newDb.Date));
                             }
                             catch

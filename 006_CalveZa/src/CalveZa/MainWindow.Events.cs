@@ -1104,7 +1104,7 @@ namespace CalveZa
                                     + Path.DirectorySeparatorChar + COMPANY_NAME +
                                     Path.DirectorySeparatorChar + "Speaker" + Path.DirectorySeparatorChar;
                 string target = targetDir + fileName;
-                DalmeLia db = new DalmeLia(target);
+                SpeakerDatabase db = new SpeakerDatabase(target);
 
                 deviceClass = (ushort)(db.GetCurrentHwVersion(deviceClass));
             }

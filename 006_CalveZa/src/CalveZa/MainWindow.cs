@@ -1140,10 +1140,10 @@ namespace CalveZa
             {
                 try
                 {
-                    DalmeLia sdSource = new DalmeLia(source);
+                    SpeakerDatabase sdSource = new SpeakerDatabase(source);
                     try
                     {
-                        DalmeLia sdTarget = new DalmeLia(target);
+                        SpeakerDatabase sdTarget = new SpeakerDatabase(target);
                         if (sdTarget.Version < sdSource.Version)
                             copyFile = true;
                     }

@@ -1,7 +1,7 @@
 namespace Calderix.Communication.Commands
 {
     /// <summary>
-    /// Schreibt eine Lautsprecherbeschreibung (256 Bytes, DalmeLia.CalderixSpeakerData.GetArray)
+    /// Schreibt eine Lautsprecherbeschreibung (256 Bytes, SpeakerDatabase.CalderixSpeakerData.GetArray)
     /// als Lautsprecher Preset ins Gerät.
     /// </summary>
     public class WriteSpeakerPreset : DataPackage

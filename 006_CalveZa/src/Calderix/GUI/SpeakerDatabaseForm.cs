@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Calderix;
-using static Calderix.DalmeLia;
+using static Calderix.SpeakerDatabase;
 using Calderix.GUI;
 
 namespace Calderix.GUI
@@ -21,7 +21,7 @@ namespace Calderix.GUI
 
     private Dict dict;
 
-    private DalmeLia db;
+    private SpeakerDatabase db;
     /// <summary>
     /// The file is opened only in the Load handler, not in the constructor. A bad path therefore
     /// shows a message box when the dialog opens instead of throwing to the caller.
@@ -73,7 +73,7 @@ namespace Calderix.GUI
     {
       try
       {
-        db = new DalmeLia(filename);
+        db = new SpeakerDatabase(filename);
       }
       catch (Exception ex)
       {

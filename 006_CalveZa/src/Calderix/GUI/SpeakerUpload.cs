@@ -20,7 +20,7 @@ namespace Calderix.GUI
         }
 
         private Dict dict;
-        private DalmeLia.CalderixSpeakerData speaker;
+        private SpeakerDatabase.CalderixSpeakerData speaker;
         private List<CalderixDevice> devices;
         DataGridView grid;
         private int speakerPresetCount;
@@ -41,7 +41,7 @@ namespace Calderix.GUI
         private Button buttonFile;
         private OpenFileDialog openFileDialogFspak;
 
-        public SpeakerUpload(List<CalderixDevice> devices, DalmeLia.CalderixSpeakerData speaker, Dict dict)
+        public SpeakerUpload(List<CalderixDevice> devices, SpeakerDatabase.CalderixSpeakerData speaker, Dict dict)
         {
             this.dict = dict;
             InitializeComponent();
@@ -233,13 +233,13 @@ namespace Calderix.GUI
 
             if (presetNr > 0)
             {
-                DalmeLia db = null;
+                SpeakerDatabase db = null;
 
                 try
                 {
                     string filename = "speaker.dat";
 
-                    db = new DalmeLia(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) +
+                    db = new SpeakerDatabase(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) +
                     System.IO.Path.DirectorySeparatorChar + "Calderix Audio AG" + System.IO.Path.DirectorySeparatorChar + "Speaker" + System.IO.Path.DirectorySeparatorChar + filename);
                 }
                 catch (System.Exception ee)
@@ -264,7 +264,7 @@ namespace Calderix.GUI
                             // Each device is looked up by its own device class, so one selection
                             // can resolve to different data per device; devices with no match are
                             // skipped without a message.
-                            DalmeLia.CalderixSpeakerData speakerTmp = db.GetSpeaker(dev.Status.GetDeviceClassWithHw(), speaker.Company, speaker.Id, speaker.VersionWord);
+                            SpeakerDatabase.CalderixSpeakerData speakerTmp = db.GetSpeaker(dev.Status.GetDeviceClassWithHw(), speaker.Company, speaker.Id, speaker.VersionWord);
                             if (speakerTmp != null)
                             {
                                 dev.WriteSpeakerPreset(speakerTmp.GetArray(presetNr), presetNr);
@@ -335,7 +335,7 @@ namespace Calderix.GUI
                     SpeakerPackage pkg = new SpeakerPackage(openFileDialogFspak.FileName);
                     // If reading the package throws, speaker and fspakMode keep their previous
                     // values.
-                    speaker = new DalmeLia.CalderixSpeakerData(pkg.GetArray());
+                    speaker = new SpeakerDatabase.CalderixSpeakerData(pkg.GetArray());
                     fspakMode = true;
                     initSpeakerPreset();
                 }

@@ -7,7 +7,7 @@ using System.Xml;
 using System.Drawing;
 using System.IO;
 using Calderix.SpeakerArray;
-using static Calderix.DalmeLia;
+using static Calderix.SpeakerDatabase;
 using CalveZa;
 using System.Collections.Concurrent;
 namespace Calderix.GUI

@@ -10,7 +10,7 @@ namespace Calderix
     /// <summary>
     /// Liest eine Datenbank mit allen notwendigen Informationen zu Calderix-Lautsprechern ein
     /// </summary>
-    public class DalmeLia
+    public class SpeakerDatabase
     {
         // maximale Anzahl Lautsprecher im SpeakerSetup
         private const int MAX_SPEAKER_NUMBER = 100;
@@ -771,7 +771,7 @@ namespace Calderix
         /// Lädt Datenbank, wenn direkt ein Dateiname mitgegeben wird
         /// </summary>
         /// <param name="filename">Dateiname der Datenbank</param>
-        public DalmeLia(string filename)
+        public SpeakerDatabase(string filename)
         {
             LoadFromFile(filename);
         }
