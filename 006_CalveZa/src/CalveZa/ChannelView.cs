@@ -960,11 +960,11 @@ namespace CalveZa
 
                             if (presetNr > 0)
                             {
-                                int deice = entry.Device.Status.DeviceAddr;
+                                int deviceAddr = entry.Device.Status.DeviceAddr;
                                 // The first matching preset found for a device is the one used by
                                 // every selected channel of that device.
-                                if (!speakerPresetByDevice.ContainsKey(deice))
-                                    speakerPresetByDevice.Add(deice, presetNr);
+                                if (!speakerPresetByDevice.ContainsKey(deviceAddr))
+                                    speakerPresetByDevice.Add(deviceAddr, presetNr);
                             }
                             else
                             {
@@ -1002,11 +1002,11 @@ namespace CalveZa
                         {
                             if (entry != null)
                             {
-                                int deice = entry.Device.Status.DeviceAddr;
+                                int deviceAddr = entry.Device.Status.DeviceAddr;
                                 int presetNr = 0;
-                                if (speakerPresetByDevice.ContainsKey(deice))
+                                if (speakerPresetByDevice.ContainsKey(deviceAddr))
                                 {
-                                    presetNr = speakerPresetByDevice[deice];
+                                    presetNr = speakerPresetByDevice[deviceAddr];
                                 }
                                 entry.Device.LoadSpeakerPreset(entry.Channel, presetNr,
                                     db.Speaker.Company, db.Speaker.Id, db.Speaker.VersionWord,

@@ -22,53 +22,53 @@ namespace CalveZa
         {
             if (data != null)
             {
-                int[] array = new int[9];
-                int[] array2 = new int[9];
-                List<DataType> list = new List<DataType>();
+                int[] entryCount = new int[9];
+                int[] readBackCount = new int[9];
+                List<DataType> waiting = new List<DataType>();
                 foreach (DataType datum in data)
                 {
                     if (!datum.IgnoreReadBackStatus)
                     {
                         // Channel must be 0 to 8 or the increment throws; an entry on channel 0
                         // also lands in the overall slot, so it is counted twice there.
-                        array[datum.Channel]++;
+                        entryCount[datum.Channel]++;
                         if (!datum.Readback)
                         {
-                            array2[datum.Channel]++;
+                            readBackCount[datum.Channel]++;
                         }
-                        array[0]++;
+                        entryCount[0]++;
                         if (!datum.Readback)
                         {
-                            array2[0]++;
+                            readBackCount[0]++;
                         }
                         else
                         {
                             // The wait list holds exactly the entries whose Readback flag is set;
                             // entries with IgnoreReadBackStatus set count nowhere.
-                            list.Add(datum);
+                            waiting.Add(datum);
                         }
                     }
                 }
                 // Ready holds only when no counted entry has Readback set, including when nothing
                 // is counted.
-                this.ready = array2[0] == array[0];
+                this.ready = readBackCount[0] == entryCount[0];
                 for (int i = 1; i <= 8; i++)
                 {
                     // Percentage of entries with Readback clear, e.g. 3 of 4 gives 75.
-                    this.value[i] = array[i] == 0 ? 100 : (int)Math.Round((double)array2[i] / (double)array[i] * 100.0);
+                    this.value[i] = entryCount[i] == 0 ? 100 : (int)Math.Round((double)readBackCount[i] / (double)entryCount[i] * 100.0);
                 }
-                int num = array[0] == 0 ? 100 : (int)Math.Round((double)array2[0] / (double)array[0] * 100.0);
+                int totalValue = entryCount[0] == 0 ? 100 : (int)Math.Round((double)readBackCount[0] / (double)entryCount[0] * 100.0);
                 // Only a change in the overall percentage raises NewData; channel percentages
                 // update silently.
-                if (num != this.value[0])
+                if (totalValue != this.value[0])
                 {
-                    this.value[0] = num;
+                    this.value[0] = totalValue;
                     if (this.NewData != null)
                     {
                         this.NewData(this, new EventArgs());
                     }
                 }
-                this.waitList = list;
+                this.waitList = waiting;
             }
         }
 

@@ -524,7 +524,7 @@ namespace Calderix.GUI
                 ComDeviceStatus status = null;
                 Controls controls = null;
                 Standby standby = null;
-                BittnerAmpStatus jalsatiaAmpStatus = null;
+                BittnerAmpStatus bittnerAmpStatus = null;
                 ChannelName channelName = null;
                 SpeakerPosition position = null;
 
@@ -555,7 +555,7 @@ namespace Calderix.GUI
                             }
                             if (o is BittnerAmpStatus)
                             {
-                                jalsatiaAmpStatus = (o as BittnerAmpStatus);
+                                bittnerAmpStatus = (o as BittnerAmpStatus);
                                 o.NewData += new EventHandler(d_NewData);
                             }
                             if (o is Standby)
@@ -696,9 +696,9 @@ namespace Calderix.GUI
                     widget.Add(text);
                 }
 
-                if (jalsatiaAmpStatus != null)
+                if (bittnerAmpStatus != null)
                 {
-                    statusToggle.ConnectData(jalsatiaAmpStatus);
+                    statusToggle.ConnectData(bittnerAmpStatus);
                 }
 
                 if (position != null)
