@@ -638,7 +638,7 @@ namespace Calderix.Focus
 
 			public XmlTextReader rxml = null;
 
-			public event MyEventHandler ProgressChanged;
+			public event SimulationProgressEventHandler ProgressChanged;
 			public event BmpReadyHandler BmpChanged;
 
 
@@ -710,7 +710,7 @@ namespace Calderix.Focus
 				bild.xscalechanged = true;
 			}
 
-            private void MyBox_ProgressChanged(object sender, MyEventArgs e)
+            private void MyBox_ProgressChanged(object sender, SimulationProgressEventArgs e)
 			{
 				int value = (int)e.Value;
 				if (value > 100)
@@ -1157,7 +1157,7 @@ namespace Calderix.Focus
 							progress = 99.99 / xmax_local * (x * pixelsize);
 							if (ProgressChanged != null)
 							{
-								MyEventArgs e = new MyEventArgs(progress);
+								SimulationProgressEventArgs e = new SimulationProgressEventArgs(progress);
 								ProgressChanged(this, e);
 							}
 						}

@@ -864,17 +864,17 @@ namespace Calderix.Focus
 
             #region Events
 
-            public sealed class MyEventArgs : EventArgs
+            public sealed class SimulationProgressEventArgs : EventArgs
             {
                 double value;
                 public double Value { get { return value; } }
 
-                public MyEventArgs(double value)
+                public SimulationProgressEventArgs(double value)
                 {
                     this.value = value;
                 }
             }
-            public delegate void MyEventHandler(object sender, MyEventArgs e);
+            public delegate void SimulationProgressEventHandler(object sender, SimulationProgressEventArgs e);
 
             public sealed class BmpReadyArgs : EventArgs
             {
