@@ -788,9 +788,8 @@ namespace Calderix
             createLists();
 
             FileStream inFile = new FileStream(filename, FileMode.Open, FileAccess.Read);
-            const int headerSize = HEADER_SIZE;
-            byte[] headerBuffer = new byte[headerSize];
-            inFile.Read(headerBuffer, 0, headerSize);
+            byte[] headerBuffer = new byte[HEADER_SIZE];
+            inFile.Read(headerBuffer, 0, HEADER_SIZE);
 
             MemoryStream headerMemoryStream = new MemoryStream(headerBuffer);
             BinaryReader headerBinaryReader = new BinaryReader(headerMemoryStream);
@@ -839,7 +838,7 @@ namespace Calderix
             Array.Clear(headerBuffer, 32, 16);
 
             // Everything after the 48-byte header is treated as one gzip stream.
-            int dataLength = (int)inFile.Length - headerSize;
+            int dataLength = (int)inFile.Length - HEADER_SIZE;
             byte[] dataBuffer = new byte[dataLength];
             inFile.Read(dataBuffer, 0, dataLength);
             inFile.Close();

@@ -1928,8 +1928,8 @@ namespace Calderix.Remote
                     // The file header at startAddr holds the length in bytes 2 (low) and 3 (high)
                     // and the data address in bytes 0 (low) and 1 (high). Both must be non-zero
                     // and not 0xFFFF before any data block is requested.
-                    this.length = (int)(e.Data.Data[3] * 256 + e.Data.Data[2]);
-                    this.startAddr = (int)(e.Data.Data[1] * 256 + e.Data.Data[0]);
+                    this.length = e.Data.Data[3] * 256 + e.Data.Data[2];
+                    this.startAddr = e.Data.Data[1] * 256 + e.Data.Data[0];
                     if (this.length != 0xffff && this.length > 0 && this.startAddr != 0xffff && this.startAddr > 0)
                     {
                         this.setProgress(10);
@@ -1937,7 +1937,7 @@ namespace Calderix.Remote
                         // is split over the 128-byte blocks. For example, a length of 640 gives 5
                         // blocks and a step of 18 per block. The result is clamped at 100 when the
                         // reply arrives.
-                        this.progressStep = (int)(90 / Math.Max(1, length / SIZE));
+                        this.progressStep = 90 / Math.Max(1, length / SIZE);
                         this.addr = this.startAddr;
                         this.readBackStream = new MemoryStream();
                         this.readBackWriter = new BinaryWriter(this.readBackStream);

@@ -764,8 +764,7 @@ namespace Calderix.Focus
 			{
 				for (int j = 0; j < bild.plist.Count; j++)
 				{
-					Pspl myp = new Pspl();
-					myp = (Pspl)bild.plist[j];
+					Pspl myp = (Pspl)bild.plist[j];
 					// Stored points are kept in metres and converted back to pixels, so their
 					// levels follow zoom and resize.
 					int intx = bild.utpx(myp.x, bild.draw.Width, 0, bild.draw.xmax_unit);

@@ -1105,8 +1105,7 @@ namespace Calderix.Focus
             if (this.InvokeRequired)
             {
 
-                UpdateControlsCallBack Asg = new UpdateControlsCallBack(UpdateControlsInvoke);
-                this.Invoke(Asg, new object[] { enabled, recalculate });
+                this.Invoke(new UpdateControlsCallBack(UpdateControlsInvoke), new object[] { enabled, recalculate });
 
             }
             else

@@ -817,7 +817,7 @@ namespace Calderix.Graph
 			
 			lpx = (min*(Math.Pow(10,value*lpx)));
 
-			return (double)(lpx);
+			return lpx;
 		}
 
 		/// <summary>
