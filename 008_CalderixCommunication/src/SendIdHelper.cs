@@ -68,7 +68,7 @@ namespace Calderix.Communication
             {
                 if (sendIdList.Contains(sendId))
                 {
-                    if (sendId >= 8000)
+                    if (sendId >= CalderixCom.FirstSendId)
                     {
                         sendIdList.Remove(sendId);
                     }

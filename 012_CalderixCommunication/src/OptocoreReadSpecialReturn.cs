@@ -39,7 +39,7 @@ namespace Calderix.Communication {
                 if (checksum == data[31 - 1]) {
                     validData = true;
                     // Byte 21 is the back slot, byte 22 the front slot.
-                    boardA = data[21];
+                    boardA = data[INDEX_BOARDA];
                     boardB = data[INDEX_BOARDB];
                     devId = data[INDEX_DEVID];
                     parId = data[INDEX_PARID];

@@ -8,6 +8,7 @@ using System.IO;
 using System.IO.Ports;
 using Calderix.Communication;
 using Calderix.Communication.Types;
+using Calderix.Communication.Commands;
 using Calderix.LineDataManager;
 using Calderix;
 
@@ -1119,7 +1120,7 @@ namespace Calderix.Focus
             /// This is a readback request for the given block. The other constructor arguments are
             /// fixed, and the timeout is 1000.
             /// </summary>
-            public ReadbackDataPackage(int deviceAddr, int blockindex) : base(deviceAddr, 50, 1, blockindex, 0, -1, 0)
+            public ReadbackDataPackage(int deviceAddr, int blockindex) : base(deviceAddr, CommandId.FocusBlockRead, 1, blockindex, 0, -1, 0)
             {
                 timeout = 1000;
             }

@@ -61,7 +61,7 @@ namespace CalveZa
 					gridRow[4] = channel;
 					gridRow[5] = channel.ChannelNumber;
 					gridRow[6] = channel.DeviceAddr;
-					for (int i = 0; i < 4; i++)
+					for (int i = 0; i < NUM_INPUTS; i++)
 					{
 						// FunctionIndex is one-based, so grid column i shows the routing whose
 						// FunctionIndex is i + 1. An input with no matching routing leaves its

@@ -12,7 +12,7 @@ namespace Calderix.Communication.Commands
         /// <param name="retry">Sendversuche</param>
         /// <param name="send_id">Identifikation im Netzwerk</param>
         public GetOutputChannelName(int deviceAddr, int channel, int retry, int send_id) :
-            base(deviceAddr, 0x94, retry, send_id)
+            base(deviceAddr, CommandId.GetOutputChannelName, retry, send_id)
         {
             // Replies are parsed by DecodedOutputChannelName. That class reads the channel back
             // from the address MSB, so both sides must keep this layout.

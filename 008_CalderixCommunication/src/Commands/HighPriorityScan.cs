@@ -4,7 +4,7 @@ namespace Calderix.Communication.Commands
     {
         public HighPriorityScan(int deviceAddr)
             : base(deviceAddr, 
-                32, 
+                CommandId.DeviceInfo, 
                 0, 
                 0,
                 (byte)0x01, 

@@ -13,7 +13,7 @@ namespace Calderix.Communication.Commands
         /// <param name="retry">Sendversuche</param>
         /// <param name="send_id">Identifikation im Netzwerk</param>
         public SetOutputChannelName(int deviceAddr, int channel, string name, int retry, int send_id) :
-                base(deviceAddr, 0x95, retry, send_id)
+                base(deviceAddr, CommandId.SetOutputChannelName, retry, send_id)
         {
             Priority = CalteZaPriority.High;
             addr_msb = (byte)channel;

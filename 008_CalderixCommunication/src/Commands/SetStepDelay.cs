@@ -17,7 +17,7 @@ namespace Calderix.Communication.Commands
         /// <param name="retry">Anzahl an Versuchen einen fehlschlagenden Befehl zu senden</param>
         /// <param name="send_id">Das Datenpaket bekommt diese Id um zu unterscheiden wenn mehr als ein Objekt auf den Datenstream zugriff hat.</param>
         public SetStepDelay(int deviceAddr, int channel, int function_index, int delay, int retry, int send_id) : 
-            base(deviceAddr , 153, (byte)delay , retry, send_id)
+            base(deviceAddr , CommandId.StepDelay, (byte)delay , retry, send_id)
         {
             // Channel and function index together select the block: channel goes in the address
             // MSB, index in the LSB.

@@ -26,7 +26,7 @@ namespace Calderix.Remote.Binary
 
        public ButtonHeader()
        {
-           byteArray = new byte[64];
+           byteArray = new byte[size];
        }
 
        public ushort Size { get { return size; } }

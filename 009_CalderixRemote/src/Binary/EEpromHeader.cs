@@ -164,8 +164,7 @@ namespace Calderix.Remote.Binary
 
         public EEpromHeader()
         {
-            // The array is sized by literal and not by size, so both must change together.
-            byteArray = new byte[48];
+            byteArray = new byte[size];
             // A new header starts with the menu disabled (FF FF), while the remaining bytes are
             // zero.
             byteArray[0] = 0xff;
