@@ -1093,16 +1093,16 @@ namespace CalveZa
 				{
 					// -1 means hardware status is not yet known. Any id other than -1, 0 and 1 is
 					// shown as a failure.
-					if (status.GetHwStatusId() == -1)
+					if (status.GetHwStatusId() == HwStatusId.Unknown)
 					{
 						text = "loading...";
 					}
-					else if (status.GetHwStatusId() == 0)
+					else if (status.GetHwStatusId() == HwStatusId.Ok)
 					{
 						this.drawFillRectangle(graphics, CalteZaColor.Green);
 						text = "OK";
 					}
-					else if (status.GetHwStatusId() == 1)
+					else if (status.GetHwStatusId() == HwStatusId.Warning)
 					{
 						this.drawFillRectangle(graphics, CalteZaColor.Orange);
 						text = "Check";

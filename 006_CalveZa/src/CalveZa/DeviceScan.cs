@@ -523,7 +523,7 @@ namespace CalveZa
             }
             catch
             {
-                fromDeviceAddr = 1;
+                fromDeviceAddr = CalderixCom.FirstDeviceAddr;
             }
             try
             {
@@ -531,23 +531,23 @@ namespace CalveZa
             }
             catch
             {
-                toDeviceAddr = 254;
+                toDeviceAddr = CalderixCom.LastDeviceAddr;
             }
-            if (fromDeviceAddr < 1)
+            if (fromDeviceAddr < CalderixCom.FirstDeviceAddr)
             {
-                fromDeviceAddr = 1;
+                fromDeviceAddr = CalderixCom.FirstDeviceAddr;
             }
-            if (fromDeviceAddr > 254)
+            if (fromDeviceAddr > CalderixCom.LastDeviceAddr)
             {
-                fromDeviceAddr = 254;
+                fromDeviceAddr = CalderixCom.LastDeviceAddr;
             }
-            if (toDeviceAddr < 1)
+            if (toDeviceAddr < CalderixCom.FirstDeviceAddr)
             {
-                toDeviceAddr = 1;
+                toDeviceAddr = CalderixCom.FirstDeviceAddr;
             }
-            if (toDeviceAddr > 254)
+            if (toDeviceAddr > CalderixCom.LastDeviceAddr)
             {
-                toDeviceAddr = 254;
+                toDeviceAddr = CalderixCom.LastDeviceAddr;
             }
         }
 

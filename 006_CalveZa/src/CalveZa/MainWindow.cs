@@ -552,14 +552,14 @@ namespace CalveZa
                 toDeviceAddr = inifile.ReadInt("communication", "scan_to");
                 // Clamping example: a stored scan_from of 0 becomes 1, a scan_to of 0 becomes 32,
                 // and 300 for either becomes 254.
-                if (fromDeviceAddr < 1)
-                    fromDeviceAddr = 1;
-                if (toDeviceAddr < 1)
+                if (fromDeviceAddr < CalderixCom.FirstDeviceAddr)
+                    fromDeviceAddr = CalderixCom.FirstDeviceAddr;
+                if (toDeviceAddr < CalderixCom.FirstDeviceAddr)
                     toDeviceAddr = 32;
-                if (fromDeviceAddr > 254)
-                    fromDeviceAddr = 254;
-                if (toDeviceAddr > 254)
-                    toDeviceAddr = 254;
+                if (fromDeviceAddr > CalderixCom.LastDeviceAddr)
+                    fromDeviceAddr = CalderixCom.LastDeviceAddr;
+                if (toDeviceAddr > CalderixCom.LastDeviceAddr)
+                    toDeviceAddr = CalderixCom.LastDeviceAddr;
 
                 if (inifile.ReadInt("communication", "remotecopy") == 1)
                     remoteCopyFamsa = true;
