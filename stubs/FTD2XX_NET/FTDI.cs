@@ -1,8 +1,8 @@
 // Stand-in for FTDI's D2XX driver wrapper FTD2XX_NET (outside code for the USB adapters, not
-// part of this program). It holds only the members 013_CalderixCommunication calls, and it finds
-// no adapter: the device count is 0 and opening, configuring, reading and writing fail. Ftdi and
-// FtdiEnumeration create an FTDI object only where the driver DLL ftd2xx.dll is installed, so
-// with this stand-in the USB nodes simply stay unavailable.
+// part of this program). It holds only the members the USB node (Calderix.Communication.Ftdi)
+// calls, and it finds no adapter: the device count is 0 and opening, configuring, reading and
+// writing fail. Ftdi and FtdiEnumeration create an FTDI object only where the driver DLL
+// ftd2xx.dll is installed, so with this stand-in the USB nodes simply stay unavailable.
 using System.Threading;
 
 namespace FTD2XX_NET
