@@ -234,6 +234,33 @@ namespace CalveZa.Tests
         }
 
         [Fact]
+        public void UnreadableConfigurationIsReportedAsAReadError()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "focus_" + Guid.NewGuid().ToString("N") + ".ffc");
+            File.WriteAllText(file, "not a configuration");
+            addDevice(5);
+            select(5);
+            string shown = null;
+            System.Windows.Forms.Timer close = new System.Windows.Forms.Timer { Interval = 100 };
+            close.Tick += (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (box != null)
+                {
+                    shown = box.Text;
+                    box.Close();
+                }
+            };
+            close.Start();
+
+            setupMenu("Load Configuration", file);
+            close.Stop();
+            File.Delete(file);
+
+            Assert.Equal("Read Error!", shown);
+        }
+
+        [Fact]
         public void CombinedStackShowsAndReleaseRemovesIt()
         {
             addDevice(5);
