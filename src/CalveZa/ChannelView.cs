@@ -573,7 +573,7 @@ namespace CalveZa
         private void setGain()
         {
             // The dialog is limited to the range -80 to +12 dB.
-            EnterGainValue dlg = new EnterGainValue(dict, -80, 12);
+            EnterGainValue dlg = new EnterGainValue(dict, Volume.MinGain, Volume.MaxGain);
 
             if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {

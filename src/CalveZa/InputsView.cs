@@ -1112,7 +1112,7 @@ namespace CalveZa
 		private void setGain()
 		{
 			// The dialog is given -80 and 12 dB as its range.
-			EnterGainValue d = new EnterGainValue(dict, -80, 12);
+			EnterGainValue d = new EnterGainValue(dict, Volume.MinGain, Volume.MaxGain);
 			if (d.ShowDialog() == DialogResult.OK)
 			{
 				setGain(d.Value);
