@@ -113,10 +113,19 @@ namespace CalveZa.Tests
             FieldInfo gridField = typeof(AmplifierSetupForm).GetField("grid", All);
             FieldInfo editField = typeof(AmplifierSetupForm).GetField("editAmplifierToolStripMenuItem", All);
             bool edited = false;
+            // The setup is opened again once the device has answered the save, as a user would.
+            HashSet<int> replies = new HashSet<int>();
+            com.DataReceived += (s, e) => { lock (replies) replies.Add(e.Data.SendId); };
             showDialog(new AmplifierSetupForm(com, 3, true), f =>
             {
                 DataGridView grid = (DataGridView)gridField.GetValue(f);
-                if (!edited && grid != null && grid.Visible && grid.Rows.Count == 100)
+                if (edited)
+                {
+                    lock (replies)
+                        if (replies.Contains(field<int>(f, "sendIdSaveAmp")))
+                            f.Close();
+                }
+                else if (grid != null && grid.Visible && grid.Rows.Count == 100)
                 {
                     edited = true;
                     // The edit dialog is modal; a timer of its own fills it in.
@@ -136,7 +145,6 @@ namespace CalveZa.Tests
                     editTimer.Start();
                     ((ToolStripMenuItem)editField.GetValue(f)).PerformClick();
                     editTimer.Dispose();
-                    f.Close();
                 }
             });
 
