@@ -716,11 +716,7 @@ namespace Calderix.AmplifierSetup
                         MessageBox.Show("Can't load file", "Error");
                     }
                     }
-                    catch (XmlException ex)
-                    {
-                        MessageBox.Show(ex.Message, "Error");
-                    }
-                    catch (IOException ex)
+                    catch (Exception ex) when (ex is XmlException || ex is IOException)
                     {
                         MessageBox.Show(ex.Message, "Error");
                     }

@@ -335,11 +335,7 @@ public partial class MasterPanel : Panel
 				MyBox.myline.LineDaten.sendenable = true;
 				ControlsUpdate( GetControlsEnable( MyBox.setup.BoxId ), true);
 				}
-				catch (System.Xml.XmlException ex)
-				{
-					MessageBox.Show(ex.Message, "Read Error!", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-				}
-				catch (IOException ex)
+				catch (Exception ex) when (ex is System.Xml.XmlException || ex is IOException)
 				{
 					MessageBox.Show(ex.Message, "Read Error!", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				}

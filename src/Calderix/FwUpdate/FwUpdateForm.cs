@@ -137,8 +137,7 @@ namespace Calderix.FwUpdate
 					// Rows are matched by DeviceAddr and node. A repeat answer, such as the query sent
 					// after flashing, only refreshes the installed version. The check box,
 					// Available and Node cells keep their values.
-					if ((row.Cells["cnDevice"].Value as DeviceTag).DeviceAddr == tag.DeviceAddr
-						&& object.Equals(row.Cells["cnNode"].Value, comNodeInfo))
+					if (isDeviceRow(row, tag.DeviceAddr, comNodeInfo))
 					{
 						row.Cells["cnVersion"].Value = tag.Version.ToString();
 						add = false;
@@ -427,8 +426,7 @@ namespace Calderix.FwUpdate
 					// update status column
 					foreach (DataGridViewRow row in deviceList.Rows)
 					{
-						if ((row.Cells["cnDevice"].Value as DeviceTag).DeviceAddr == deviceAddr
-							&& object.Equals(row.Cells["cnNode"].Value, comNodeInfo))
+						if (isDeviceRow(row, deviceAddr, comNodeInfo))
 						{
 							row.Cells["cnStatus"].Value = statusText;
 						}
@@ -439,6 +437,16 @@ namespace Calderix.FwUpdate
 			{
 
 			}
+		}
+
+		/// <summary>
+		/// A device is known by its address on its node; two nodes may each have a device at one
+		/// address.
+		/// </summary>
+		private bool isDeviceRow(DataGridViewRow row, int deviceAddr, ComNodeInfo comNodeInfo)
+		{
+			return (row.Cells["cnDevice"].Value as DeviceTag).DeviceAddr == deviceAddr
+				&& object.Equals(row.Cells["cnNode"].Value, comNodeInfo);
 		}
 
 		private delegate void DeselectDelegate(int deviceAddr, ComNodeInfo comNodeInfo);
@@ -457,8 +465,7 @@ namespace Calderix.FwUpdate
 					// deselect row
 					foreach (DataGridViewRow row in deviceList.Rows)
 					{
-						if ((row.Cells["cnDevice"].Value as DeviceTag).DeviceAddr == deviceAddr
-							&& object.Equals(row.Cells["cnNode"].Value, comNodeInfo))
+						if (isDeviceRow(row, deviceAddr, comNodeInfo))
 						{
 							row.Cells["cnUpdate"].Value = false;
 						}
