@@ -165,6 +165,25 @@ namespace CalveZa.Tests
         }
 
         /// <summary>
+        /// The hardware status the device list shows: a failed amp channel stays a fault when
+        /// the temperature (65 degrees) or the voltage (35 V, checked) only gives a warning.
+        /// </summary>
+        [Fact]
+        public void AFailedAmpChannelStaysAFaultBesideAWarning()
+        {
+            CalderixCom com = new CalderixCom("CalveZa", false);
+            Stream xml = typeof(MainWindow).Assembly.GetManifestResourceStream("CalveZa.devices.device0300.xml");
+            string text = new StreamReader(xml).ReadToEnd().Replace("ampchannels=\"2\"", "ampchannels=\"2\" checkvoltage=\"true\"");
+            ComDeviceStatus status = com.AddOfflineDevice(1, 0x0300);
+            Controls controls = field<Controls>(device(com, status, text, false), "controls");
+
+            controls.Load(new Controls(1, new[] { false, true }, 65, new bool[8], 48), DataTypeNewDataEventTrigger.Device);
+            Assert.Equal(HwStatusId.Error, status.GetHwStatusId());
+            controls.Load(new Controls(1, new[] { false, true }, 25, new bool[8], 35), DataTypeNewDataEventTrigger.Device);
+            Assert.Equal(HwStatusId.Error, status.GetHwStatusId());
+        }
+
+        /// <summary>
         /// Loading a preset on a device sends LoadPreset (0x05, MSB 1, LSB the preset) and asks
         /// the device again for all its values but the speaker presets and the generator.
         /// </summary>

@@ -122,9 +122,8 @@ namespace Calderix.Communication.Types
 
 
         /// <summary>
-        /// Returns 0 for OK, 1 for warning, 2 for fault and -1 before any load. Each test may
-        /// overwrite the status from an earlier one, so a fault can become a warning. For example,
-        /// a failed amp channel followed by 65 degrees gives 1.
+        /// Returns 0 for OK, 1 for warning, 2 for fault and -1 before any load. A warning never
+        /// lowers a fault found by an earlier test: a failed amp channel at 65 degrees gives 2.
         /// </summary>
         public int GetStatusId()
         {
@@ -149,7 +148,7 @@ namespace Calderix.Communication.Types
                     }
                     else if (this.temperature > 60)
                     {
-                        status = 1;
+                        status = Math.Max(status, 1);
                     }
                 }
 
@@ -163,7 +162,7 @@ namespace Calderix.Communication.Types
                     }
                     else if (this.voltage < 40)
                     {
-                        status = 1;
+                        status = Math.Max(status, 1);
                     }
                     else if (this.voltage > 52)
                     {
