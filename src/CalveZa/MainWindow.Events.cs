@@ -1761,15 +1761,12 @@ namespace CalveZa
         private void saveProject()
         {
             bool ok = true;
-            // Only the readiness check runs under the lock. Saving runs outside it, so devices may
-            // still change while the file is written.
-            lock (lockObject)
+            // The UI thread takes no lock here: a worker holding lockObject waits in
+            // removeDeviceSync for this thread. Devices may still change while the file is written.
+            foreach (CalderixDevice device in this.devices.Values)
             {
-                foreach (CalderixDevice device in this.devices.Values)
-                {
-                    if (!device.ReadbackStatus.Ready)
-                        ok = false;
-                }
+                if (!device.ReadbackStatus.Ready)
+                    ok = false;
             }
             if (!ok)
             {

@@ -50,8 +50,8 @@ namespace CalveZa
         private ToolStripButton netSwitch;
         private ToolStripMenuItem menuFocusLine;
         /// <summary>
-        /// Serialises address changes in changeIdPostClear, device removal during a project layout
-        /// load, and the readiness check in saveProject.
+        /// Serialises address changes in changeIdPostClear and device removal during a project
+        /// layout load. Both wait for the UI thread while holding it, so the UI thread never takes it.
         /// </summary>
         private Object lockObject = new Object();
         private ToolStripButton netStat;
