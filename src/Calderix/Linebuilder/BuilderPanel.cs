@@ -246,7 +246,15 @@ namespace Calderix.Linebuilder
 //-----------------------------------------------
 		private void bstore_Click(object sender, System.EventArgs e)
 			{
-			collectdata(newline);
+			try
+				{
+				collectdata(newline);
+				}
+			catch (Exception ex) when (ex is FormatException || ex is OverflowException)
+				{
+				MessageBox.Show (ex.Message, "Save File" , MessageBoxButtons.OK, MessageBoxIcon.Warning );
+				return;
+				}
 			SaveFileDialog savefile = new SaveFileDialog();
 			
 			savefile.Filter = "Focus Line Data|*.fln";
